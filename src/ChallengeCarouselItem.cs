@@ -1,0 +1,126 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// One challenge card showing its lock, completion and reward state, coloured from the saved colour
+/// choice.
+/// </summary>
+public class ChallengeCarouselItem : CarouselItem
+{
+    public TextMesh Title;
+    public TextMesh Index;
+    public TextMesh Description;
+    public TextMesh RibbonText;
+    public TextMesh RewardText;
+    public TextMesh RewardCoinsText;
+    public TextMesh UnlockText;
+    public TextMesh TextShadow;
+    public TextMesh UnlockTextShadow;
+    public GameObject AttributesParent;
+    public GameObject OfferIcon;
+    public GameObject LockIcon;
+    public GameObject LockRibbon1;
+    public GameObject LockRibbon2;
+    public GameObject ButtonCoins;
+    public GameObject RewardCoinIcon;
+    public GameObject Ribbon;
+
+    private bool m_bDescriptionSelect = true;
+    private Challenge m_challengeData;
+
+    private float m_nAlpha = 1f;
+    private int m_nCounter = s_nPauseDuration;
+    private static int s_nPauseDuration = 100;
+
+    private static bool s_bOldDevice;
+
+    public override void Init(object data)
+    {
+        base.Init(data);
+        Challenge challenge = m_objData as Challenge;
+
+        
+        // The label key is chosen by state before localising: LOCKED, REPLAY after completion,
+        // otherwise PLAY.
+        Text.text = ((m_objData as Challenge).Unlocked ? ((m_objData as Challenge).Completed ? "REPLAY" : "PLAY") : "LOCKED").L();
+        Title.text = ((m_objData as Challenge).Title).L();
+        // Index 0 shows no number.
+        Index.text = (m_objData as Challenge).Index == 0 ? string.Empty : (m_objData as Challenge).Index.ToString();
+        Description.text = ((m_objData as Challenge).Description).L();
+        RibbonText.text = string.Empty;
+
+        // After completion the card shows CompletedReward instead of Reward.
+        RewardCoinsText.text = ((m_objData as Challenge).Completed ? (m_objData as Challenge).CompletedReward : (m_objData as Challenge).Reward).ToString();
+        RewardText.text = ("TXT_REWARD").L();
+
+        Ribbon.GetComponent<SpriteRenderer>().enabled = false;
+
+        if (!(m_objData as Challenge).Unlocked)
+        {
+            Text.gameObject.SetActive(false);
+            // Assumes the challenge before it has Index minus one.
+            UnlockText.text = "COMPLETE\nLEVEL " + ((m_objData as Challenge).Index - 1) + " FIRST";
+
+            Title.color = OfferIcon.GetComponent<SpriteRenderer>().color = UnlockText.color = new Color(1, 1, 1, 0.5f);
+
+            Ribbon.GetComponent<SpriteRenderer>().color = LockRibbon1.GetComponent<SpriteRenderer>().color = LockRibbon2.GetComponent<SpriteRenderer>().color = ConstantManager.COLORS[0];
+        }
+        else
+        {
+            LockIcon.SetActive(false);
+
+            if ((m_objData as Challenge).Completed)
+            {
+                Ribbon.GetComponent<SpriteRenderer>().enabled = true;
+                RibbonText.text = "TXT_COMPLETED".L();
+            }
+
+            UnlockText.gameObject.SetActive(false);
+            RewardText.gameObject.SetActive(true);
+            RewardCoinsText.gameObject.SetActive(true);
+        }
+
+        if ((m_objData as Challenge).Image != null)
+        {
+            OfferIcon.GetComponent<SpriteRenderer>().sprite = (m_objData as Challenge).Image.ToSprite();
+            Color c;
+            // Out-of-range colour indices fall back to white.
+            if ((m_objData as Challenge).DefaultColor > ConstantManager.COLORS.Length - 1 || (m_objData as Challenge).DefaultColor < 0)
+                c = Color.white;
+            else
+                c = ConstantManager.COLORS[(m_objData as Challenge).DefaultColor];
+            OfferIcon.GetComponent<SpriteRenderer>().color = c;
+        }
+
+        m_challengeData = m_objData as Challenge;
+
+        // The saved colour choice overrides the colours set above, including the dimmed alpha on
+        // locked cards. It is not range-checked.
+        Title.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        UnlockText.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        RewardCoinsText.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        RewardText.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        RibbonText.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        Description.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        Index.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+        Background.GetComponent<SpriteRenderer>().color = ConstantManager.BK_COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+    }
+    //--------------------------------------------------------------
+
+    public override void Update()
+    {
+        base.Update();
+    }
+    //--------------------------------------------------------------
+
+    public override void Select()
+    {
+        base.Select();
+
+        // Locked cards can be selected but do not start.
+        if (m_challengeData.Unlocked)
+        {
+            m_challengeData.Play();
+        }
+    }
+}
