@@ -192,6 +192,10 @@ public class ConstantManager : MonoBehaviour
   public static int TUTORIAL_FREEZE_TIMER = 140;
   public static bool SHORT_TUTORIAL = true;
   public static int TUTORIAL_SWIPE_INTERVAL = 60;
+  // Pulse depth of the "PRESS NOW!" prompt's alpha while the tutorial waits for a key.
+  public static float MAX_BOUNCE_ALPHA = 0.4f;
+  // Time scale the game slows to while the tutorial waits for a key.
+  public static float TIMESCALE_ON_KEY_WAIT = 0.1f;
   /// <summary>
   /// The last entry is an empty string, so code that walks this list meets an empty text at the
   /// end.

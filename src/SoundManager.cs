@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Persistent sound player: plays the clips from Resources "Sounds/" on its own AudioSource.
+/// </summary>
+public class SoundManager : MonoBehaviour
+{
+    private const string SOUND_PATH = "Sounds/";
+
+    private static SoundManager instance = null;
+
+    private AudioSource m_audioSource;
+    private Dictionary<string, AudioClip> m_arrClips;
+
+    public static SoundManager GetInstance()
+    {
+        return instance;
+    }
+    //--------------------------------------------------------------
+
+    void Awake()
+    {
+        // First instance wins; a later copy brought in by a scene load destroys itself.
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
+
+        DontDestroyOnLoad(this);
+
+        m_audioSource = GetComponent<AudioSource>();
+        m_arrClips = new Dictionary<string, AudioClip>();
+    }
+    //--------------------------------------------------------------
+
+    /// <summary>
+    /// Plays the named clip. A looping clip replaces the one the source holds; other clips play
+    /// over it once.
+    /// </summary>
+    public void PlaySound(string name, bool loop = false)
+    {
+        // Clips are loaded on first use and kept.
+        if (!m_arrClips.ContainsKey(name))
+        {
+            m_arrClips.Add(name, (AudioClip)Resources.Load(SOUND_PATH + name, typeof(AudioClip)));
+        }
+
+        AudioClip clip = m_arrClips[name];
+
+        if (loop)
+        {
+            m_audioSource.clip = clip;
+            m_audioSource.loop = true;
+            m_audioSource.Play();
+        }
+        else
+        {
+            m_audioSource.PlayOneShot(clip);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Globalization;
+
+/// <summary>
+/// Small helpers shared by the managers: colours from hex text and the interstitial shortcut.
+/// </summary>
+public class Util
+{
+    public delegate void GenericCallback();
+
+    //--------------------------------------------------------------
+
+    /// <summary>
+    /// Colour from six hex digits without '#', e.g. "59B4FF" or "25fff0"; fully opaque.
+    /// </summary>
+    public static Color FromHex(string hex)
+    {
+        int r = int.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
+        int g = int.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
+        int b = int.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
+
+        return new Color(r / 255f, g / 255f, b / 255f, 1f);
+    }
+    //--------------------------------------------------------------
+
+    /// <summary>
+    /// Gives the ad networks up to INTERSTITIAL_WAIT_TIME seconds to get an ad ready, then shows
+    /// the first interstitial that is.
+    /// </summary>
+    public static void ShowInterstitial()
+    {
+        MarketingManager.GetInstance().WaitForInterstitial(delegate()
+        {
+            MarketingManager.GetInstance().ShowInterstitial();
+        });
+    }
+}

@@ -1,0 +1,119 @@
+// Part of the plain UnityEngine stand-in: UnityEngine.GameObject (components by type, active state, Find).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_listComponents = new List<Component>();
+        internal bool m_bActive = true;
+        internal bool m_bPersistent;
+        internal bool m_bPrefab;
+        public string tag = "Untagged";
+        private readonly Transform m_transform;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name)
+        {
+            this.name = name;
+            Engine.s_listObjects.Add(this);
+            m_transform = new Transform();
+            Engine.Attach(this, m_transform);
+        }
+
+        public GameObject(string name, params Type[] components) : this(name)
+        {
+            foreach (Type type in components)
+            {
+                AddComponent(type);
+            }
+        }
+
+        public Transform transform => m_transform;
+        public GameObject gameObject => this;
+        public bool activeSelf => m_bActive;
+        /// <summary>False inside a prefab (Host.Prefab): it is not in the scene.</summary>
+        public bool activeInHierarchy => m_bActive && !m_bPrefab && (m_transform.m_parent is null || m_transform.m_parent.gameObject.activeInHierarchy);
+        public Collider2D collider2D => GetComponent<Collider2D>();
+        public Renderer renderer => GetComponent<Renderer>();
+        public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
+
+        /// <summary>Components of a newly active tree that have not had Awake get it now.</summary>
+        public void SetActive(bool value)
+        {
+            if (m_bActive == value)
+            {
+                return;
+            }
+            m_bActive = value;
+            if (value)
+            {
+                Engine.AwakeTree(this);
+            }
+        }
+
+        //--------------------------------------------------------------
+        public T GetComponent<T>()
+        {
+            foreach (Component c in m_listComponents)
+            {
+                if (c is T found)
+                {
+                    return found;
+                }
+            }
+            return default(T);
+        }
+
+        public Component GetComponent(Type type) => m_listComponents.FirstOrDefault(type.IsInstanceOfType);
+        public T[] GetComponents<T>() => m_listComponents.OfType<T>().ToArray();
+
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> result = new List<T>();
+            Collect(this, includeInactive, result);
+            return result.ToArray();
+        }
+
+        private static void Collect<T>(GameObject go, bool includeInactive, List<T> result)
+        {
+            if (!includeInactive && !go.activeInHierarchy)
+            {
+                return;
+            }
+            result.AddRange(go.m_listComponents.OfType<T>());
+            foreach (Transform child in go.m_transform.m_listChildren)
+            {
+                Collect(child.gameObject, includeInactive, result);
+            }
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type) => Engine.AddComponent(this, type);
+
+        /// <summary>The first active object with this name (a "a/b" path walks children).</summary>
+        public static GameObject Find(string name)
+        {
+            string[] parts = name.Trim('/').Split('/');
+            foreach (GameObject go in Engine.s_listObjects)
+            {
+                if (!go.m_bDestroyed && go.name == parts[0] && go.activeInHierarchy)
+                {
+                    Transform t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
+                    if (!(t is null) && t.gameObject.activeInHierarchy)
+                    {
+                        return t.gameObject;
+                    }
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,109 @@
+// Part of the plain UnityEngine stand-in: Time (1/60 s frames), Screen (480x800), Input and Touch as the host sets them.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private const float FRAME = 1f / 60f;
+        internal static float s_fLevelLoadTime;
+
+        public static float timeScale = 1f;
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; } = FRAME;
+        public static float smoothDeltaTime { get; private set; } = FRAME;
+        public static float unscaledDeltaTime { get; private set; } = FRAME;
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad => time - s_fLevelLoadTime;
+        public static int frameCount { get; private set; }
+
+        internal static void Advance()
+        {
+            frameCount++;
+            deltaTime = FRAME * timeScale;
+            smoothDeltaTime = deltaTime;
+            time += deltaTime;
+            realtimeSinceStartup += FRAME;
+        }
+
+        internal static void Reset()
+        {
+            timeScale = 1f;
+            time = 0f;
+            deltaTime = smoothDeltaTime = unscaledDeltaTime = FRAME;
+            realtimeSinceStartup = 0f;
+            frameCount = 0;
+            s_fLevelLoadTime = 0f;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width => 480;
+        public static int height => 800;
+        public static float dpi => 240f;
+    }
+
+    public static class Input
+    {
+        internal static Touch[] s_arrNextTouches;
+        internal static readonly List<KeyCode> s_listNextKeys = new List<KeyCode>();
+        private static readonly List<KeyCode> s_listKeys = new List<KeyCode>();
+        private static Touch[] s_arrTouches = new Touch[0];
+
+        public static Touch[] touches => (Touch[])s_arrTouches.Clone();
+        public static int touchCount => s_arrTouches.Length;
+        public static Touch GetTouch(int index) => s_arrTouches[index];
+        public static bool GetKeyDown(KeyCode key) => s_listKeys.Contains(key);
+        public static bool GetKey(KeyCode key) => s_listKeys.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => false;
+
+        internal static void BeginFrame()
+        {
+            s_arrTouches = s_arrNextTouches ?? new Touch[0];
+            s_arrNextTouches = null;
+            s_listKeys.Clear();
+            s_listKeys.AddRange(s_listNextKeys);
+            s_listNextKeys.Clear();
+        }
+
+        internal static void EndFrame()
+        {
+            s_arrTouches = new Touch[0];
+            s_listKeys.Clear();
+        }
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Menu = 319
+    }
+}

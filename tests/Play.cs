@@ -1,0 +1,41 @@
+// Starts the game the way the player does, on fresh PlayerPrefs, and drives it with the player's commands.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    /// <summary>
+    /// A first start: the player's scenes, MainScreen loaded and one frame run.
+    /// </summary>
+    public static void Start(bool tutorialDone = true)
+    {
+        Host.DataPath = Path.Combine(Path.GetTempPath(), "poopy-tests");
+        Host.Reset();
+        PlayerPrefs.DeleteAll();
+        if (tutorialDone)
+        {
+            PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);
+        }
+        Host.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        MainLogic.ChallengeData = null;
+        Scenes.RegisterAll();
+        Host.LoadFirstScene("MainScreen");
+        Host.Frame();
+    }
+
+    /// <summary>
+    /// Runs the player's commands and returns what they printed.
+    /// </summary>
+    public static string Run(params string[] lines)
+    {
+        StringWriter output = new StringWriter();
+        foreach (string line in lines)
+        {
+            Commands.Run(line, output);
+        }
+        return output.ToString();
+    }
+}
