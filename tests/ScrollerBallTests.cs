@@ -92,8 +92,8 @@ public class ScrollerBallTests
         Play.Start();
         ScrollerBall ball = StartRun();
 
-        // At the run's speed a kick floats the ball about 10 frames; on landing the ball's
-        // colliders re-enter the kicker and the slow-down it still overlaps, which do nothing.
+        // At the run's speed a kick floats the ball about 10 frames. On each landing the ball's
+        // colliders re-enter the kickers (and the slow-down) they still overlap, which do nothing.
         Element(LevelElement.ElementType.StaticKicker);
         int plain = FloatingFrames(ball);
         Assert.InRange(plain, 8, 12);
