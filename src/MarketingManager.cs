@@ -659,9 +659,10 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 
 			case MarketingType.Random:
 				// The upper bound of Range is exclusive, so the result is None, Random, Facebook,
-				// Rate, Revenue or Google. Random just recurses, and the timer set above then
-				// blocks that call.
+				// Rate, Revenue or Google. The timer set above is cleared so that the recursive
+				// call runs; it sets the timer again.
 				int random = UnityEngine.Random.Range((int)MarketingType.None, (int)MarketingType.MaxEnum);
+				m_fMarketingTimer = 0;
 				TriggerMarketingAction((MarketingType)random);
 				return; 
 
