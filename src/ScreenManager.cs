@@ -431,10 +431,8 @@ public class ScreenManager : MonoBehaviour
         }
         bool ingame = m_currentScreen != null && m_currentScreen.InGame();
 
-        Sprite background = null;
+        Sprite background = SkinManager.GetTexture(ingame ? "screen_background_ingame" : "screen_background").ToSprite();
 
-        // background is always null here, so this method always returns at this point and nothing
-        // below it runs.
         if (background == null)
         {
             return;
