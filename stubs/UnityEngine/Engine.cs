@@ -318,6 +318,17 @@ namespace UnityEngine
             s_listComponents.Remove(c);
         }
 
+        /// <summary>The end of a frame (or of a scene load): what Destroy queued goes now.</summary>
+        private static void DestroyQueued()
+        {
+            while (s_listToDestroy.Count > 0)
+            {
+                List<Object> list = s_listToDestroy.ToList();
+                s_listToDestroy.Clear();
+                list.ForEach(DestroyNow);
+            }
+        }
+
         //--------------------------------------------------------------
         internal static void LoadLevel(string name, bool sendLoaded)
         {
@@ -348,6 +359,9 @@ namespace UnityEngine
                 }
             }
             AwakeTree(null);
+            // What Destroy queued during the load (a manager's second copy in its Awake) is gone
+            // before the scene gets any further message.
+            DestroyQueued();
             if (sendLoaded)
             {
                 SendToAll("OnLevelWasLoaded", s_nLevelIndex);
@@ -377,12 +391,7 @@ namespace UnityEngine
             RunCoroutines();
             Physics2D.Step(Time.deltaTime);
             RunGUI();
-            while (s_listToDestroy.Count > 0)
-            {
-                List<Object> list = s_listToDestroy.ToList();
-                s_listToDestroy.Clear();
-                list.ForEach(DestroyNow);
-            }
+            DestroyQueued();
             if (s_strPendingLevel != null)
             {
                 string level = s_strPendingLevel;
