@@ -257,6 +257,12 @@ public static class Commands
             o.WriteLine("  " + go.name + " " + Q(text.text) + " at (" + F(p.x) + "," + F(p.y) + ")");
         }
 
+        PoopyLogo logo = UnityEngine.Object.FindObjectOfType<PoopyLogo>();
+        if (logo != null)
+        {
+            o.WriteLine("logo: scale " + F(logo.transform.localScale.x) + " x " + F(logo.transform.localScale.y));
+        }
+
         o.WriteLine("coins: " + UserManager.GetCoins() + "   score: " + F(MainLogic.Score)
             + "   height: " + F(MainLogic.CurrentHeight) + "   moving: " + MainLogic.StartMoving
             + "   time scale: " + F(Time.timeScale));
