@@ -8,13 +8,17 @@ using Xunit;
 public static class Play
 {
     /// <summary>
-    /// A first start: the player's scenes, MainScreen loaded and one frame run.
+    /// A first start: the player's scenes, MainScreen loaded and one frame run. With restart, a
+    /// later start of the player: the saved PlayerPrefs are kept.
     /// </summary>
-    public static void Start(bool tutorialDone = true)
+    public static void Start(bool tutorialDone = true, bool restart = false)
     {
         Host.DataPath = Path.Combine(Path.GetTempPath(), "poopy-tests");
         Host.Reset();
-        PlayerPrefs.DeleteAll();
+        if (!restart)
+        {
+            PlayerPrefs.DeleteAll();
+        }
         if (tutorialDone)
         {
             PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);

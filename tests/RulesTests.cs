@@ -1,0 +1,134 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RulesTests
+{
+    // Presses the popup button with that text, as a click on it.
+    static void Press(string text)
+    {
+        GUIRecord button = Host.Drawn.First(g => g.Kind == "Button" && g.Text == text);
+        Play.Run("click " + button.Rect.center.x + " " + button.Rect.center.y);
+    }
+
+    [Fact]
+    public void TrackIncrementsOverwritesOrRaisesAndGetReadsIt()
+    {
+        Play.Start();
+        AchievementManager achievements = AchievementManager.GetInstance();
+        Assert.Equal(0, achievements.Get("SAVE_ME"));
+
+        achievements.Track("SAVE_ME", 2, AchievementManager.TargetType.Increment);
+        achievements.Track("SAVE_ME", 3, AchievementManager.TargetType.Increment);
+        achievements.Track("SCORE_HIGH", 50, AchievementManager.TargetType.IfLarger);
+        achievements.Track("SCORE_HIGH", 20, AchievementManager.TargetType.IfLarger);
+        achievements.Track("SCORE_CURRENT", 50, AchievementManager.TargetType.Overwrite);
+        achievements.Track("SCORE_CURRENT", 20, AchievementManager.TargetType.Overwrite);
+
+        Assert.Equal(5, achievements.Get("SAVE_ME"));
+        Assert.Equal(50, achievements.Get("SCORE_HIGH"));
+        Assert.Equal(20, achievements.Get("SCORE_CURRENT"));
+    }
+
+    [Fact]
+    public void WalletPaysWhenItCanElseOffersCoins()
+    {
+        Play.Start();
+        int declined = 0, shop = 0;
+        PopupManager.PopupCallback decline = () => declined++, getCoins = () => shop++;
+
+        UserManager.AddCoins(800);
+        Assert.True(UserManager.CheckCanBuyWithPopup(750, decline, getCoins, true));
+        UserManager.Buy(750);
+        Assert.Equal(50, UserManager.GetCoins());
+        Assert.False(PopupManager.IsShowing());
+
+        Assert.False(UserManager.CheckCanBuyWithPopup(750, decline, getCoins, true));
+        Play.Run("frames 1");
+        Assert.Contains(Host.Drawn, g => g.Text == "750 coins");
+        Press("GET COINS");
+        Assert.Equal((0, 1), (declined, shop));
+        Assert.False(PopupManager.IsShowing());
+
+        UserManager.CheckCanBuyWithPopup(750, decline, getCoins, true);
+        Play.Run("key escape");
+        Assert.Equal((1, 1), (declined, shop));
+        Assert.Equal(50, UserManager.GetCoins());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void PopupButtonsRunTheirCallbacksNullOnlyClosesDefaultIsClamped()
+    {
+        Play.Start();
+        int pressed = 0;
+        PopupManager.PopupCallback[] callbacks = { null, () => pressed++ };
+
+        PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[] { "TXT_POPUP_RATE" }, new[] { "NO", "RATE" }, callbacks, 1, PopupManager.PopupType.CONFIRM);
+        Play.Run("frames 1");
+        Press("NO");
+        Assert.False(PopupManager.IsShowing());
+        Assert.Equal(0, pressed);
+
+        PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[0], new[] { "NO", "RATE" }, callbacks, 1, PopupManager.PopupType.CONFIRM);
+        Play.Run("frames 1");
+        Press("RATE");
+        Assert.Equal(1, pressed);
+
+        // The default button is the one at the default index (here the null one)...
+        PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[0], new[] { "NO", "RATE" }, callbacks, 0, PopupManager.PopupType.CONFIRM);
+        PopupManager.ExecuteDefault();
+        Assert.Equal(1, pressed);
+        // ...and the paused popup's index 1, past its one button, presses that button.
+        PopupManager.Show("TXT_TITLE_POPUP_PAUSED", new object[0], new[] { "RATE" }, new[] { callbacks[1] }, 1, PopupManager.PopupType.IMAGES_AND_TEXT);
+        Play.Run("key escape");
+        Assert.Equal(2, pressed);
+        Assert.False(PopupManager.IsShowing());
+
+        // Back (GoBack) closes a popup without its callback and stays on the screen.
+        PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[0], new[] { "RATE" }, new[] { callbacks[1] }, 0, PopupManager.PopupType.CONFIRM);
+        ScreenManager.GetInstance().GoBack();
+        Play.Run("frames 2");
+        Assert.False(PopupManager.IsShowing());
+        Assert.Equal(2, pressed);
+        Assert.Equal("MainScreen", Application.loadedLevelName);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LocalisationFindsMissesOrShowsTags()
+    {
+        Play.Start();
+        Assert.Equal("Reward", "TXT_REWARD".L());
+        Assert.Equal("?[TXT_NOT_THERE]", "TXT_NOT_THERE".L());
+        Assert.Equal(string.Empty, string.Empty.L());
+        Assert.Equal("$c|750", "$c|750".NL().L());
+        DebugManager.LocShowTags = true;
+        try
+        {
+            Assert.Equal("^TXT_REWARD", "TXT_REWARD".L());
+        }
+        finally
+        {
+            DebugManager.LocShowTags = false;
+        }
+    }
+
+    [Fact]
+    public void SkinLoadGivesColoursVarsAndTextures()
+    {
+        Play.Start();
+        SkinManager.GetInstance().LoadSkin("Skins/skin");
+
+        Color[] front = SkinManager.GetColors("front");
+        Assert.Equal(21, front.Length);
+        Assert.Equal(Util.FromHex("25fff0"), front[14]);
+
+        Assert.Equal("false", SkinManager.GetVar("CONSTANT_ANIMATION"));
+        Assert.Null(SkinManager.GetVar("COIN_VALUE"));
+
+        Assert.True(SkinManager.HasTexture("btn_jump"));
+        Assert.False(SkinManager.HasTexture("skin"));
+        Assert.True(Assert.Single(SkinManager.GetAllSprites("anim_walk")).texture.width > 0);
+    }
+}
