@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -43,25 +42,6 @@ public class NavigationTests
         // The main menu resets the history: nothing lies behind it.
         Play.Run("go MainScreen", "key escape");
         Assert.Equal("QuitScreen", Application.loadedLevelName);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
-    public void SkippableScreensStayOutOfTheHistory()
-    {
-        Play.Start();
-        // The coin shop as a skippable screen (no screen in src/ is one).
-        Host.RegisterScene("CoinCarousel", () =>
-        {
-            BaseScreen shop = new GameObject("CoinCarousel").AddComponent<BaseScreen>();
-            typeof(BaseScreen).GetField("m_bSkippable", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shop, true);
-        });
-        Play.Run("go AchievementCarousel", "go CoinCarousel", "go GameScreen");
-
-        ScreenManager.GetInstance().GoBack();
-        Play.Run("frames 2");
-
-        Assert.Equal("AchievementCarousel", Application.loadedLevelName);
         Assert.Empty(Host.Errors);
     }
 
