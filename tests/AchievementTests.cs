@@ -17,8 +17,6 @@ public class AchievementTests
     public void TabsFilterTheListAndNothingCompletedShowsTheMessage()
     {
         Play.Start();
-        // As at the start of the game.
-        AchievementCarousel.CompletedListEmpty = true;
         Play.Run("go AchievementCarousel", "frames 3", ALL, "frames 3");
 
         // A second incomplete tier of a target and the "GC" targets are skipped.

@@ -24,7 +24,9 @@ public static class Play
             PlayerPrefs.SetInt("PLAYED_TUTORIAL", 1);
         }
         Host.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // The statics a new process starts with.
         MainLogic.ChallengeData = null;
+        AchievementCarousel.CompletedListEmpty = AchievementCarousel.ShowCompletedAchievements = AchievementCarousel.ShowNotCompletedAchievements = true;
         Scenes.RegisterAll();
         Host.LoadFirstScene("MainScreen");
         Host.Frame();
