@@ -249,6 +249,9 @@ public class LevelElement : MonoBehaviour {
 				// Look, text on the, Oh i mean at the top sort order
 				// Never activate Movement effects towards texts (for now)
 				tmp.GetComponent<Renderer>().sortingOrder = 319;
+				if(!NoShadow) {
+					CreateTextShadow(tmp);
+				}
 				break;
 			}
 			
