@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class RunTests
+{
+    static Poopy Character => MainLogic.PoopyObject.GetComponent<Poopy>();
+
+    // Runs frames until the condition holds (at most max frames).
+    static void Until(Func<bool> done, int max = 3000)
+    {
+        for (int i = 0; i < max && !done(); i++)
+        {
+            Play.Run("frames 1");
+        }
+        Assert.True(done());
+    }
+
+    // The nearest obstacle still coming towards the character (it stands at Y 5).
+    static LevelElement NextObstacle()
+    {
+        return Level.Elements.Where(e => e != null && e.IsInitialized() && e.transform.position.y < 3.5f
+            && (e.Type == LevelElement.ElementType.NewJumpObstacle || e.Type == LevelElement.ElementType.NewSlashObstacle))
+            .OrderByDescending(e => e.transform.position.y).First();
+    }
+
+    static GUIRecord PopupButton(string text)
+    {
+        return Host.Drawn.Single(g => g.Kind == "Button" && g.Text == text);
+    }
+
+    static void Click(GUIRecord g)
+    {
+        Play.Run("click " + (g.Rect.x + g.Rect.width / 2) + " " + (g.Rect.y + g.Rect.height / 2));
+    }
+
+    [Fact]
+    public void FreeRunScrollsFillsTheLevelAndSpeedsUp()
+    {
+        Play.Start();
+        PlayerPrefs.SetString("DEBUG_GodMode", "true");
+        Play.Run("go GameScreen", "frames 5");
+        GameObject floor = Host.Objects.Where(g => g.name == "Floor(Clone)" && g.GetComponent<BoxCollider2D>().enabled).OrderByDescending(g => g.transform.position.y).First();
+        GameObject far = Host.Objects.Where(g => g.name == "Floor(Clone)" && !g.GetComponent<BoxCollider2D>().enabled).OrderBy(g => g.transform.position.y).First();
+        float farY = far.transform.position.y;
+
+        Until(() => MainLogic.CurrentHeight > 125f && MainLogic.Score > 0);
+
+        Assert.True(floor == null);
+        Assert.InRange(far.transform.position.y - farY, 10f, 16f);
+        Assert.Equal(30, Level.Elements.Count(e => e.Type == LevelElement.ElementType.NewJumpObstacle || e.Type == LevelElement.ElementType.NewSlashObstacle));
+        Assert.All(Level.Elements, e => Assert.True(e.transform.position.y < 25.5f));
+        // "LEVEL 2" at 120 with its shadow; the target time scale has risen twice.
+        TextMesh[] level2 = Host.Objects.Select(g => g.GetComponent<TextMesh>()).Where(t => t != null && t.text == "LEVEL 2").ToArray();
+        Assert.Equal(2, level2.Length);
+        Assert.Contains(level2, t => t.color == ConstantManager.SHADOW_COLOR);
+        Assert.InRange(MainLogic.TargetTimeScale, 1.15f, 1.25f);
+        Assert.True(Time.timeScale > 1.1f);
+        Assert.Equal(ConstantManager.COIN_VALUE * (int)MainLogic.Score, UserManager.GetCoins());
+        Play.Run("frames 1");
+        Assert.Equal(MainLogic.Score.ToString(), UnityEngine.Object.FindObjectOfType<MainLogic>().ScoreText.text);
+        Assert.False(Character.IsDying());
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void JumpsSlashesAndDeaths()
+    {
+        // An obstacle not jumped over kills.
+        Play.Start();
+        Play.Run("go GameScreen");
+        LevelElement first = NextObstacle();
+        Assert.Equal(LevelElement.ElementType.NewJumpObstacle, first.Type);
+        Until(() => Character.IsDying());
+        Assert.InRange(first.transform.position.y, 3.5f, 6.5f);
+
+        // A jump, one air jump and no third; a slash destroys the slash obstacle.
+        Play.Start();
+        Play.Run("go GameScreen");
+        Rigidbody2D body = MainLogic.PoopyObject.GetComponent<Rigidbody2D>();
+        LevelElement jump = NextObstacle();
+        Until(() => jump.transform.position.y > 2f);
+        Play.Run("tap 60 100", "frames 28");
+        Assert.Equal("jump", Host.LastSound);
+        Play.Run("tap 60 100");
+        float airJump = body.velocity.x;
+        Play.Run("tap 60 100");
+        Assert.InRange(airJump, 6f, 7f);
+        Assert.True(body.velocity.x < airJump - 0.4f);
+        LevelElement slash = NextObstacle();
+        Assert.Equal(LevelElement.ElementType.NewSlashObstacle, slash.Type);
+        Until(() => slash.transform.position.y > 3f);
+        Play.Run("tap 420 100");
+        Until(() => slash == null, 90);
+        Assert.False(Character.IsDying());
+
+        // Jump obstacles are jumped; the first slash obstacle met without a slash kills.
+        LevelElement next = null;
+        while (!Character.IsDying())
+        {
+            next = NextObstacle();
+            Until(() => next.transform.position.y > 2f);
+            if (next.Type == LevelElement.ElementType.NewJumpObstacle)
+            {
+                Play.Run("tap 60 100");
+            }
+            Until(() => next.transform.position.y > 6.5f || Character.IsDying());
+        }
+        Assert.Equal(LevelElement.ElementType.NewSlashObstacle, next.Type);
+        Assert.Empty(Host.Errors);
+
+        // Falling off the track kills.
+        Play.Start();
+        Play.Run("go GameScreen", "frames 10");
+        MainLogic.PoopyObject.transform.position = new Vector3(-16f, 5f, 0f);
+        Play.Run("frames 1");
+        Assert.True(Character.IsDying());
+        Assert.Equal("collision", Host.LastSound);
+        Assert.False(MainLogic.StartMoving);
+    }
+
+    [Fact]
+    public void PopupPausesTheRunAndItsButtonsRunTheirCallbacks()
+    {
+        Play.Start();
+        Play.Run("go GameScreen", "frames 30", "click 28 32");
+        Assert.True(PopupManager.IsShowing());
+        float height = MainLogic.CurrentHeight;
+        LevelElement obstacle = NextObstacle();
+        float y = obstacle.transform.position.y;
+        Play.Run("frames 60");
+        Assert.Equal(height, MainLogic.CurrentHeight);
+        Assert.Equal(y, obstacle.transform.position.y);
+        Assert.True(MainLogic.PoopyObject.GetComponent<Rigidbody2D>().isKinematic);
+
+        // The paused popup's one button only closes it; the run goes on.
+        Click(PopupButton("RESUME"));
+        Assert.False(PopupManager.IsShowing());
+        Play.Run("frames 10");
+        Assert.True(MainLogic.CurrentHeight > height);
+
+        // The game-over popup: "NO" runs its callback, the end screen.
+        Until(() => PopupManager.IsShowing());
+        Click(PopupButton("NO"));
+        Assert.False(PopupManager.IsShowing());
+        Play.Run("frames 2");
+        Assert.Equal("EndGameScreen", Application.loadedLevelName);
+        Assert.Empty(Host.Errors);
+    }
+}
