@@ -26,6 +26,7 @@ public static class Play
         Host.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         // The statics a new process starts with.
         MainLogic.ChallengeData = null;
+        MainLogic.TutorialMode = false;
         AchievementCarousel.CompletedListEmpty = AchievementCarousel.ShowCompletedAchievements = AchievementCarousel.ShowNotCompletedAchievements = true;
         Scenes.RegisterAll();
         Host.LoadFirstScene("MainScreen");

@@ -49,8 +49,6 @@ public class TutorialTests
         Until(() => jumpObstacle.transform.position.y > 6.5f);
         Assert.False(poopy.IsDying());
         Assert.Empty(Host.Errors);
-        // The tutorial was left unfinished; the next run in this process must not inherit it.
-        MainLogic.TutorialMode = false;
     }
 
     [Fact]
