@@ -137,13 +137,17 @@ public class MainLogic : MonoBehaviour {
                                 "PurchaseOverlay");
             }
         } else {
+            // A free run starts at 0; Reset false keeps its height and score too.
+            if(Reset) {
+                CurrentHeight = 0.0f;
+                Score = 0.0f;
+            }
+            
+            Reset = true;
             Camera.main.backgroundColor = ConstantManager.BK_COLORS[0];
         }
             
         IncreasingYSpeed = STARTING_SPEED;
-        // This zeroes CurrentHeight even after the challenge starting point set above, and WinGame
-        // still subtracts that starting point.
-        CurrentHeight = 0.0f;
         UserManager.NewGame = true;
         
         WaitingForPayment = false;
@@ -185,7 +189,6 @@ public class MainLogic : MonoBehaviour {
                 
         // Set Time scale again.
         TargetTimeScale = 1.0f;
-        Score = 0;
         
         // Set text to the score text
         ScoreText.text = ScoreTextShadow.text = string.Empty;
