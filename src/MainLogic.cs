@@ -347,6 +347,12 @@ public class MainLogic : MonoBehaviour {
                                                   IncreasingYSpeed * Time.timeScale);
             
             CurrentHeight += IncreasingYSpeed * Time.timeScale;
+            
+            // A challenge is won once its end point is reached.
+            if(ChallengeData != null && !m_bWon && CurrentHeight >= ChallengeData.EndPoint) {
+                m_bWon = true;
+                WinGame();
+            }
         }
         
         // Standard 
