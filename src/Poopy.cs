@@ -168,6 +168,7 @@ public class Poopy : MonoBehaviour
 
         if (MainLogic.ShowSaveMe)
         {
+            m_fDieTimer = 0f;
             LoseGame();
             MainLogic.ShowSaveMe = false;
         }
@@ -337,6 +338,9 @@ public class Poopy : MonoBehaviour
                     foreach(LevelElement e in GameObject.FindObjectsOfType(typeof(LevelElement))) {
                         e.transform.position = new Vector3(e.transform.position.x, e.transform.position.y - 1, e.transform.position.z);
                     }
+                    SetDead(false);
+                    m_fDieTimer = Poopy.STANDARD_DURATION;
+                    m_fDieSpriteIndex = 0f;
                 } else {
                     ShowSavemePopup ();
                 }
