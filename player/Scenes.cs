@@ -164,6 +164,9 @@ public static class Scenes
         ruler.Parent = rulerParent;
         ruler.Meter1 = Text("Meter1", rulerLine.gameObject, 0f, 0f);
         ruler.Meter2 = Text("Meter2", rulerLine.gameObject, 0f, -5f);
+        // The scene's meter texts; nothing in src/ calls SetMeter.
+        ruler.Meter1.text = "0";
+        ruler.Meter2.text = "1";
         roller.Ruller = ruler;
 
         BuildPoopy();
