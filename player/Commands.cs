@@ -1,7 +1,6 @@
 // The player's typed commands: each line feeds the engine stand-in's input, runs frames and, for
 // "look", prints what the game's own objects hold.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -24,8 +23,7 @@ public static class Commands
     /// </summary>
     public static bool IsQuit(string line)
     {
-        string s = line.Trim().ToLowerInvariant();
-        return s == "quit" || s == "exit";
+        return line.Trim().ToLowerInvariant() == "quit";
     }
     //--------------------------------------------------------------
 
@@ -35,7 +33,7 @@ public static class Commands
     public static void Run(string line, TextWriter output)
     {
         string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || IsQuit(line))
+        if (w.Length == 0)
         {
             Host.Frame();
             return;
@@ -123,15 +121,7 @@ public static class Commands
     /// </summary>
     static void Go(string scene)
     {
-        ScreenManager screens = ScreenManager.GetInstance();
-        if (screens == null)
-        {
-            Application.LoadLevel(scene);
-        }
-        else
-        {
-            screens.Go(scene);
-        }
+        ScreenManager.GetInstance().Go(scene);
         Frames(2);
     }
     //--------------------------------------------------------------
@@ -302,19 +292,10 @@ public static class Commands
         o.WriteLine("last sound: " + (Host.LastSound ?? "-") + "   game errors so far: " + Host.Errors.Count);
 
         o.WriteLine("PlayerPrefs:");
-        foreach (string key in PrefKeys())
+        foreach (string key in PlayerPrefs.Keys)
         {
-            if (PlayerPrefs.HasKey(key))
-            {
-                o.WriteLine("  " + key + " = " + PrefValue(key));
-            }
+            o.WriteLine("  " + key + " = " + PrefValue(key));
         }
-    }
-    //--------------------------------------------------------------
-
-    static IEnumerable<string> PrefKeys()
-    {
-        return PlayerPrefs.Keys;
     }
     //--------------------------------------------------------------
 

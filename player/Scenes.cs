@@ -14,8 +14,7 @@ public static class Scenes
     /// (obstacles 1.8, coins 0..4) and reach Y = 5, where the character stands (Poopy eases its Y
     /// towards 5).
     /// </summary>
-    public const float FLOOR_TOP = 0.5f;      // floor tile boxes span X -0.5 .. 0.5
-    public const float POOPY_X = 1f;          // body box 1 x 1: X 0.5 .. 1.5, resting on the floor
+    public const float POOPY_X = 1f;          // body box 1 x 1: X 0.5 .. 1.5, resting on the floor tiles (X -0.5 .. 0.5)
     public const float POOPY_Y = 5f;
     const float TILE_LENGTH = 5.2f;           // tiles are spawned 5.1 apart along Y: no gaps
     static GameObject s_templates; // the inactive holder of the current scene's templates
@@ -221,7 +220,7 @@ public static class Scenes
 
     /// <summary>
     /// The floor tile RollingBackground copies (floors and far backgrounds): a sprite and a solid
-    /// box whose top is at FLOOR_TOP.
+    /// box whose top is at X 0.5.
     /// </summary>
     static GameObject FloorTemplate()
     {
