@@ -13,7 +13,6 @@ public static class Play
     /// </summary>
     public static void Start(bool tutorialDone = true, bool restart = false)
     {
-        Host.DataPath = Path.Combine(Path.GetTempPath(), "poopy-tests");
         Host.Reset();
         if (!restart)
         {
