@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -19,18 +18,6 @@ public class ChallengeRunTests
         UnityEngine.Random.seed = 1;
     }
 
-    // Runs frames until done; true if applause was heard on the way.
-    static bool RunToWin(Func<bool> done, int frames)
-    {
-        bool applause = false;
-        for (int i = 0; i < frames && !done(); i++)
-        {
-            Play.Run("frames 1");
-            applause |= Host.LastSound == "applause";
-        }
-        return applause;
-    }
-
     [Fact]
     public void AChallengeRunsFromItsStartingPointToItsEndPointAndIsWon()
     {
@@ -43,8 +30,7 @@ public class ChallengeRunTests
         Assert.False(Challenges()[3].Unlocked);
 
         // (The applause is heard in the all-texts test: here a step sound follows it in the same frame.)
-        RunToWin(() => Application.loadedLevelName == "EndGameScreen", 1500);
-        Assert.Equal("EndGameScreen", Application.loadedLevelName);
+        Play.Until(() => Application.loadedLevelName == "EndGameScreen", 1500);
         Assert.True(challenge.Completed);
         Assert.InRange(MainLogic.CurrentHeight, 100f, 100.5f);
         Assert.True(Challenges()[3].Unlocked);
@@ -59,7 +45,7 @@ public class ChallengeRunTests
         Play.Run("go GameScreen");
         Assert.InRange(MainLogic.CurrentHeight, 20f, 20.5f);
         Assert.Equal(0f, MainLogic.Score);
-        RunToWin(() => Application.loadedLevelName == "EndGameScreen", 1500);
+        Play.Until(() => Application.loadedLevelName == "EndGameScreen", 1500);
         Assert.Equal(challenge.CompletedReward, UserManager.LastReward);
 
         // A free run after it starts at 0.
@@ -88,7 +74,9 @@ public class ChallengeRunTests
         Assert.Equal(texts.Last().Height + 10f, challenge.EndPoint);
         Assert.DoesNotContain(Host.Drawn, g => g.Text == "||");
 
-        Assert.True(RunToWin(() => challenge.Completed, 600));
+        bool applause = false;
+        Play.Until(() => { applause |= Host.LastSound == "applause"; return challenge.Completed; }, 600);
+        Assert.True(applause);
         Play.Run("frames 3");
         Assert.Equal("AllTextsScreen", Application.loadedLevelName);
         Assert.True(MainLogic.CurrentHeight < 1f);

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -11,15 +10,6 @@ public class GameOverTests
     static Poopy Character()
     {
         return GameObject.Find("Poopy").GetComponent<Poopy>();
-    }
-
-    static bool RunUntil(Func<bool> done, int frames)
-    {
-        for (int i = 0; i < frames && !done(); i++)
-        {
-            Play.Run("frames 1");
-        }
-        return done();
     }
 
     static bool Drawn(string text)
@@ -35,9 +25,9 @@ public class GameOverTests
         Poopy poopy = Character();
 
         // No jump: the first obstacle kills.
-        Assert.True(RunUntil(poopy.IsDying, 1500));
+        Play.Until(poopy.IsDying, 1500);
         Assert.False(PopupManager.IsShowing());
-        Assert.True(RunUntil(PopupManager.IsShowing, 200));
+        Play.Until(PopupManager.IsShowing, 200);
         Play.Run("frames 1");
         Assert.True(Drawn("Game Over") && Drawn("NO"));
 
@@ -55,7 +45,7 @@ public class GameOverTests
         PlayerPrefs.SetInt("COINS", 1000);
         Play.Run("go GameScreen");
         Poopy poopy = Character();
-        Assert.True(RunUntil(PopupManager.IsShowing, 1500));
+        Play.Until(PopupManager.IsShowing, 1500);
 
         Play.Run(PAY);
         Assert.False(PopupManager.IsShowing());
@@ -77,7 +67,7 @@ public class GameOverTests
         Play.Start();
         MainLogic.ChallengeData = ChallengeManager.GetInstance().GetChallenges()[2];
         Play.Run("go GameScreen");
-        Assert.True(RunUntil(PopupManager.IsShowing, 1500));
+        Play.Until(PopupManager.IsShowing, 1500);
         float height = MainLogic.CurrentHeight;
 
         Play.Run(PAY, "frames 1");
@@ -108,9 +98,9 @@ public class GameOverTests
         Play.Run("go GameScreen");
         Poopy poopy = Character();
 
-        Assert.True(RunUntil(poopy.IsDying, 1500));
+        Play.Until(poopy.IsDying, 1500);
         float height = MainLogic.CurrentHeight;
-        Assert.True(RunUntil(() => !poopy.IsDying(), 200));
+        Play.Until(() => !poopy.IsDying(), 200);
         Assert.Equal(height - 1f, MainLogic.CurrentHeight, 2);
 
         // Without a jump it keeps bumping into the obstacle, but on the floor, with no popup.

@@ -1,5 +1,7 @@
 // Starts the game the way the player does, on fresh PlayerPrefs, and drives it with the player's commands.
+using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -43,5 +45,26 @@ public static class Play
             Commands.Run(line, output);
         }
         return output.ToString();
+    }
+
+    /// <summary>
+    /// Runs frames until done holds (at most max) and fails if it never does.
+    /// </summary>
+    public static void Until(Func<bool> done, int max = 3000)
+    {
+        for (int i = 0; i < max && !done(); i++)
+        {
+            Run("frames 1");
+        }
+        Assert.True(done());
+    }
+
+    /// <summary>
+    /// Clicks the middle of the button with that text that the last frame drew.
+    /// </summary>
+    public static void Press(string text)
+    {
+        GUIRecord button = Host.Drawn.First(g => g.Kind == "Button" && g.Text == text);
+        Run("click " + button.Rect.center.x + " " + button.Rect.center.y);
     }
 }

@@ -4,13 +4,6 @@ using Xunit;
 
 public class RulesTests
 {
-    // Presses the popup button with that text, as a click on it.
-    static void Press(string text)
-    {
-        GUIRecord button = Host.Drawn.First(g => g.Kind == "Button" && g.Text == text);
-        Play.Run("click " + button.Rect.center.x + " " + button.Rect.center.y);
-    }
-
     [Fact]
     public void TrackIncrementsOverwritesOrRaisesAndGetReadsIt()
     {
@@ -46,7 +39,7 @@ public class RulesTests
         Assert.False(UserManager.CheckCanBuyWithPopup(750, decline, getCoins, true));
         Play.Run("frames 1");
         Assert.Contains(Host.Drawn, g => g.Text == "750 coins");
-        Press("GET COINS");
+        Play.Press("GET COINS");
         Assert.Equal((0, 1), (declined, shop));
         Assert.False(PopupManager.IsShowing());
 
@@ -66,13 +59,13 @@ public class RulesTests
 
         PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[] { "TXT_POPUP_RATE" }, new[] { "NO", "RATE" }, callbacks, 1, PopupManager.PopupType.CONFIRM);
         Play.Run("frames 1");
-        Press("NO");
+        Play.Press("NO");
         Assert.False(PopupManager.IsShowing());
         Assert.Equal(0, pressed);
 
         PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[0], new[] { "NO", "RATE" }, callbacks, 1, PopupManager.PopupType.CONFIRM);
         Play.Run("frames 1");
-        Press("RATE");
+        Play.Press("RATE");
         Assert.Equal(1, pressed);
 
         // The default button is the one at the default index (here the null one)...

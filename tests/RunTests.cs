@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,32 +6,12 @@ public class RunTests
 {
     static Poopy Character => MainLogic.PoopyObject.GetComponent<Poopy>();
 
-    // Runs frames until the condition holds (at most max frames).
-    static void Until(Func<bool> done, int max = 3000)
-    {
-        for (int i = 0; i < max && !done(); i++)
-        {
-            Play.Run("frames 1");
-        }
-        Assert.True(done());
-    }
-
     // The nearest obstacle still coming towards the character (it stands at Y 5).
     static LevelElement NextObstacle()
     {
         return Level.Elements.Where(e => e != null && e.IsInitialized() && e.transform.position.y < 3.5f
             && (e.Type == LevelElement.ElementType.NewJumpObstacle || e.Type == LevelElement.ElementType.NewSlashObstacle))
             .OrderByDescending(e => e.transform.position.y).First();
-    }
-
-    static GUIRecord PopupButton(string text)
-    {
-        return Host.Drawn.Single(g => g.Kind == "Button" && g.Text == text);
-    }
-
-    static void Click(GUIRecord g)
-    {
-        Play.Run("click " + (g.Rect.x + g.Rect.width / 2) + " " + (g.Rect.y + g.Rect.height / 2));
     }
 
     [Fact]
@@ -45,7 +24,7 @@ public class RunTests
         GameObject far = Host.Objects.Where(g => g.name == "Floor(Clone)" && !g.GetComponent<BoxCollider2D>().enabled).OrderBy(g => g.transform.position.y).First();
         float farY = far.transform.position.y;
 
-        Until(() => MainLogic.CurrentHeight > 125f && MainLogic.Score > 0);
+        Play.Until(() => MainLogic.CurrentHeight > 125f && MainLogic.Score > 0);
 
         Assert.True(floor == null);
         Assert.InRange(far.transform.position.y - farY, 10f, 16f);
@@ -72,7 +51,7 @@ public class RunTests
         Play.Run("go GameScreen");
         LevelElement first = NextObstacle();
         Assert.Equal(LevelElement.ElementType.NewJumpObstacle, first.Type);
-        Until(() => Character.IsDying());
+        Play.Until(() => Character.IsDying());
         Assert.InRange(first.transform.position.y, 3.5f, 6.5f);
 
         // A jump, one air jump and no third; a slash destroys the slash obstacle.
@@ -80,7 +59,7 @@ public class RunTests
         Play.Run("go GameScreen");
         Rigidbody2D body = MainLogic.PoopyObject.GetComponent<Rigidbody2D>();
         LevelElement jump = NextObstacle();
-        Until(() => jump.transform.position.y > 2f);
+        Play.Until(() => jump.transform.position.y > 2f);
         Play.Run("tap 60 100", "frames 28");
         Assert.Equal("jump", Host.LastSound);
         Play.Run("tap 60 100");
@@ -90,9 +69,9 @@ public class RunTests
         Assert.True(body.velocity.x < airJump - 0.4f);
         LevelElement slash = NextObstacle();
         Assert.Equal(LevelElement.ElementType.NewSlashObstacle, slash.Type);
-        Until(() => slash.transform.position.y > 3f);
+        Play.Until(() => slash.transform.position.y > 3f);
         Play.Run("tap 420 100");
-        Until(() => slash == null, 90);
+        Play.Until(() => slash == null, 90);
         Assert.False(Character.IsDying());
 
         // Jump obstacles are jumped; the first slash obstacle met without a slash kills.
@@ -100,12 +79,12 @@ public class RunTests
         while (!Character.IsDying())
         {
             next = NextObstacle();
-            Until(() => next.transform.position.y > 2f);
+            Play.Until(() => next.transform.position.y > 2f);
             if (next.Type == LevelElement.ElementType.NewJumpObstacle)
             {
                 Play.Run("tap 60 100");
             }
-            Until(() => next.transform.position.y > 6.5f || Character.IsDying());
+            Play.Until(() => next.transform.position.y > 6.5f || Character.IsDying());
         }
         Assert.Equal(LevelElement.ElementType.NewSlashObstacle, next.Type);
         Assert.Empty(Host.Errors);
@@ -135,14 +114,14 @@ public class RunTests
         Assert.True(MainLogic.PoopyObject.GetComponent<Rigidbody2D>().isKinematic);
 
         // The paused popup's one button only closes it; the run goes on.
-        Click(PopupButton("RESUME"));
+        Play.Press("RESUME");
         Assert.False(PopupManager.IsShowing());
         Play.Run("frames 10");
         Assert.True(MainLogic.CurrentHeight > height);
 
         // The game-over popup: "NO" runs its callback, the end screen.
-        Until(() => PopupManager.IsShowing());
-        Click(PopupButton("NO"));
+        Play.Until(() => PopupManager.IsShowing());
+        Play.Press("NO");
         Assert.False(PopupManager.IsShowing());
         Play.Run("frames 2");
         Assert.Equal("EndGameScreen", Application.loadedLevelName);

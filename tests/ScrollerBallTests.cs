@@ -152,8 +152,8 @@ public class ScrollerBallTests
         Assert.Contains("Game Over", look);
 
         // The save-me button (the price) pays and makes the ball invincible: its colliders are off.
-        GUIRecord save = Host.Drawn.Find(g => g.Kind == "Button" && g.Text == ConstantManager.COINS_SAVEME + " coins");
-        Play.Run("click " + save.Rect.center.x + " " + save.Rect.center.y, "frames 1");
+        Play.Press(ConstantManager.COINS_SAVEME + " coins");
+        Play.Run("frames 1");
         Assert.False(PopupManager.IsShowing());
         Assert.Equal(1000 - ConstantManager.COINS_SAVEME, UserManager.GetCoins());
         Assert.Equal(1, AchievementManager.GetInstance().Get("SAVE_ME"));

@@ -1,32 +1,15 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
-    // Runs frames until the condition holds (at most max frames).
-    static void Until(Func<bool> done, int max = 3000)
-    {
-        for (int i = 0; i < max && !done(); i++)
-        {
-            Play.Run("frames 1");
-        }
-        Assert.True(done());
-    }
-
-    static bool Jumped(string tap)
+    // The sound a tap makes ("jump", "slash"), null if none.
+    static string Sound(string tap)
     {
         Host.LastSound = null;
         Play.Run(tap);
-        return Host.LastSound == "jump";
-    }
-
-    static bool Slashed(string tap)
-    {
-        Host.LastSound = null;
-        Play.Run(tap);
-        return Host.LastSound == "slash";
+        return Host.LastSound;
     }
 
     [Fact]
@@ -37,16 +20,16 @@ public class TutorialTests
         Poopy poopy = MainLogic.PoopyObject.GetComponent<Poopy>();
         LevelElement jumpObstacle = Level.Elements.First(e => e.Type == LevelElement.ElementType.NewJumpObstacle);
         Assert.True(MainLogic.TutorialMode);
-        Assert.False(Jumped("tap 60 100"));
-        Assert.False(Slashed("tap 420 100"));
+        Assert.NotEqual("jump", Sound("tap 60 100"));
+        Assert.NotEqual("slash", Sound("tap 420 100"));
 
-        Until(() => MainLogic.WaitingForKey == 1);
+        Play.Until(() => MainLogic.WaitingForKey == 1);
         Play.Run("click 40 750");
         Assert.Equal(0, MainLogic.WaitingForKey);
-        Assert.False(Jumped("tap 60 100"));
+        Assert.NotEqual("jump", Sound("tap 60 100"));
 
         // The character stays on the floor and the jump obstacle runs into it.
-        Until(() => jumpObstacle.transform.position.y > 6.5f);
+        Play.Until(() => jumpObstacle.transform.position.y > 6.5f);
         Assert.False(poopy.IsDying());
         Assert.Empty(Host.Errors);
     }
@@ -61,15 +44,15 @@ public class TutorialTests
 
         // The jump prompt at 10.5 slows the game; only a jump is taken; the attack button does
         // nothing yet, the jump button clears it.
-        Until(() => MainLogic.CurrentHeight > 10.5f);
+        Play.Until(() => MainLogic.CurrentHeight > 10.5f);
         Assert.Equal("PRESS NOW!", logic.PressText.text);
         Assert.Same(SkinManager.GetTexture("btn_jump"), logic.PressButton.sprite.texture);
         Assert.Equal(1, MainLogic.WaitingForKey);
         Play.Run("frames 60");
         Assert.Equal(ConstantManager.TIMESCALE_ON_KEY_WAIT, MainLogic.TargetTimeScale);
         Assert.True(Time.timeScale < 0.2f);
-        Assert.False(Slashed("tap 420 100"));
-        Assert.True(Jumped("tap 60 100"));
+        Assert.NotEqual("slash", Sound("tap 420 100"));
+        Assert.Equal("jump", Sound("tap 60 100"));
         Play.Run("click 436 756");
         Assert.Equal(1, MainLogic.WaitingForKey);
         Play.Run("click 40 750", "frames 30");
@@ -77,11 +60,11 @@ public class TutorialTests
         Assert.True(Time.timeScale > 0.9f);
 
         // The attack prompt at 23: only a slash is taken; the attack button ends the tutorial.
-        Until(() => MainLogic.WaitingForKey == 2);
+        Play.Until(() => MainLogic.WaitingForKey == 2);
         Assert.True(MainLogic.CurrentHeight > 23f);
         Assert.Same(SkinManager.GetTexture("btn_attack"), logic.PressButton.sprite.texture);
-        Assert.False(Jumped("tap 60 100"));
-        Assert.True(Slashed("tap 420 100"));
+        Assert.NotEqual("jump", Sound("tap 60 100"));
+        Assert.Equal("slash", Sound("tap 420 100"));
         Assert.Equal(0, PlayerPrefs.GetInt("PLAYED_TUTORIAL"));
         Play.Run("click 436 756");
         Assert.False(MainLogic.TutorialMode);
@@ -90,7 +73,7 @@ public class TutorialTests
         Assert.Equal(1, AchievementManager.GetInstance().Get("TUTORIAL"));
 
         // The score shows from then on.
-        Until(() => MainLogic.Score > 0);
+        Play.Until(() => MainLogic.Score > 0);
         Play.Run("frames 1");
         Assert.Equal(MainLogic.Score.ToString(), logic.ScoreText.text);
         Assert.Empty(Host.Errors);
