@@ -26,7 +26,8 @@ public class AchievementTests
         Assert.DoesNotContain("Score 100 points", all);
         Assert.Equal(all.Length, all.Distinct().Count());
 
-        Assert.Contains("No achievements completed yet", Play.Run(COMPLETED, "frames 3", "look"));
+        Play.Run(COMPLETED, "frames 3");
+        Assert.Contains(Host.Drawn, g => g.Text == "No achievements completed yet.\nKeep playing!");
         Assert.Empty(Cards());
 
         AchievementManager.GetInstance().Track("GAMES_PLAYED", 1, AchievementManager.TargetType.Increment);

@@ -64,10 +64,8 @@ public class ChallengeSelectTests
         Play.Start();
         Complete(0);
 
-        Host.Reset();
-        Scenes.RegisterAll();
-        Host.LoadFirstScene("MainScreen");
-        Play.Run("frames 2", "go ChallengeCarousel", "frames 5");
+        Play.Start(restart: true);
+        Play.Run("go ChallengeCarousel", "frames 5");
 
         Assert.Equal(new[] { "REPLAY", "PLAY" }, Cards().Take(2).Select(c => c.Text.text));
         Assert.False(Cards()[2].Text.gameObject.activeSelf);

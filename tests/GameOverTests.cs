@@ -24,15 +24,20 @@ public class GameOverTests
         Play.Run("go GameScreen");
         Poopy poopy = Character();
 
-        // No jump: the first obstacle kills.
+        // No jump: the first obstacle, a jump obstacle, kills when it reaches the character (Y 5).
+        LevelElement first = Level.Elements[0];
+        Assert.Equal(LevelElement.ElementType.NewJumpObstacle, first.Type);
         Play.Until(poopy.IsDying, 1500);
+        Assert.InRange(first.transform.position.y, 3.5f, 6.5f);
         Assert.False(PopupManager.IsShowing());
         Play.Until(PopupManager.IsShowing, 200);
         Play.Run("frames 1");
         Assert.True(Drawn("Game Over") && Drawn("NO"));
 
         UserManager.LastScore = -1;
-        Play.Run(NO, "frames 2");
+        Play.Run(NO);
+        Assert.False(PopupManager.IsShowing());
+        Play.Run("frames 2");
         Assert.Equal("EndGameScreen", Application.loadedLevelName);
         Assert.Equal((int)MainLogic.Score, UserManager.LastScore);
         Assert.Empty(Host.Errors);

@@ -32,7 +32,8 @@ public class NavigationTests
         Play.Run("go AchievementCarousel", "go ChallengeCarousel", "key escape");
         Assert.Equal("MainScreen", Application.loadedLevelName);
 
-        // In a run Escape pauses through the purchase overlay; again, it presses the popup's button.
+        // In a run Escape pauses through the purchase overlay; again, it presses the popup's one
+        // button (its default index 1 lies past it).
         Play.Run("go GameScreen", "frames 30", "key escape");
         Assert.True(PopupManager.IsShowing());
         Play.Run("key escape");

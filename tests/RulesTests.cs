@@ -51,7 +51,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void PopupButtonsRunTheirCallbacksNullOnlyClosesDefaultIsClamped()
+    public void PopupButtonsRunTheirCallbacksNullOnlyClosesAndBackSkipsThem()
     {
         Play.Start();
         int pressed = 0;
@@ -68,14 +68,11 @@ public class RulesTests
         Play.Press("RATE");
         Assert.Equal(1, pressed);
 
-        // The default button is the one at the default index (here the null one)...
+        // The default button is the one at the default index (here the null one); an index past
+        // the buttons is the navigation test's paused popup.
         PopupManager.Show("TXT_POPUP_LIKE_GAME", new object[0], new[] { "NO", "RATE" }, callbacks, 0, PopupManager.PopupType.CONFIRM);
         PopupManager.ExecuteDefault();
         Assert.Equal(1, pressed);
-        // ...and the paused popup's index 1, past its one button, presses that button.
-        PopupManager.Show("TXT_TITLE_POPUP_PAUSED", new object[0], new[] { "RATE" }, new[] { callbacks[1] }, 1, PopupManager.PopupType.IMAGES_AND_TEXT);
-        Play.Run("key escape");
-        Assert.Equal(2, pressed);
         Assert.False(PopupManager.IsShowing());
 
         // Back (GoBack) closes a popup without its callback and stays on the screen.
@@ -83,7 +80,7 @@ public class RulesTests
         ScreenManager.GetInstance().GoBack();
         Play.Run("frames 2");
         Assert.False(PopupManager.IsShowing());
-        Assert.Equal(2, pressed);
+        Assert.Equal(1, pressed);
         Assert.Equal("MainScreen", Application.loadedLevelName);
         Assert.Empty(Host.Errors);
     }

@@ -46,15 +46,7 @@ public class RunTests
     [Fact]
     public void JumpsSlashesAndDeaths()
     {
-        // An obstacle not jumped over kills.
-        Play.Start();
-        Play.Run("go GameScreen");
-        LevelElement first = NextObstacle();
-        Assert.Equal(LevelElement.ElementType.NewJumpObstacle, first.Type);
-        Play.Until(() => Character.IsDying());
-        Assert.InRange(first.transform.position.y, 3.5f, 6.5f);
-
-        // A jump, one air jump and no third; a slash destroys the slash obstacle.
+        // (An obstacle not jumped over kills: the game-over test.) A jump, one air jump and no third; a slash destroys the slash obstacle.
         Play.Start();
         Play.Run("go GameScreen");
         Rigidbody2D body = MainLogic.PoopyObject.GetComponent<Rigidbody2D>();
@@ -100,7 +92,7 @@ public class RunTests
     }
 
     [Fact]
-    public void PopupPausesTheRunAndItsButtonsRunTheirCallbacks()
+    public void PopupPausesTheRunAndResumeGoesOn()
     {
         Play.Start();
         Play.Run("go GameScreen", "frames 30", "click 28 32");
@@ -118,13 +110,6 @@ public class RunTests
         Assert.False(PopupManager.IsShowing());
         Play.Run("frames 10");
         Assert.True(MainLogic.CurrentHeight > height);
-
-        // The game-over popup: "NO" runs its callback, the end screen.
-        Play.Until(() => PopupManager.IsShowing());
-        Play.Press("NO");
-        Assert.False(PopupManager.IsShowing());
-        Play.Run("frames 2");
-        Assert.Equal("EndGameScreen", Application.loadedLevelName);
         Assert.Empty(Host.Errors);
     }
 }

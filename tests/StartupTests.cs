@@ -41,16 +41,10 @@ public class StartupTests
     }
 
     [Fact]
-    public void ScreensShowTheirKeysInEnglish()
+    public void AScreenShowsItsLabelInEnglish()
     {
         Play.Start();
         Assert.Contains("label \"Challenges\"", Play.Run("go ChallengeCarousel", "look"));
-
-        Play.Run("go AchievementCarousel", "frames 3");
-        GUIRecord completed = Host.Drawn.First(g => g.Text == "Completed");
-        Play.Run("click " + completed.Rect.center.x + " " + completed.Rect.center.y, "frames 3");
-
-        Assert.Contains(Host.Drawn, g => g.Text == "No achievements completed yet.\nKeep playing!");
         Assert.Empty(Host.Errors);
     }
 
