@@ -24,7 +24,6 @@ public class AchievementManager
     private const string VALUE_KEY = "ACH_";
 
     private AchievementData[] m_arrAchievements;
-    private bool m_bLoaded = false;
 
     public static AchievementManager GetInstance()
     {
@@ -43,7 +42,7 @@ public class AchievementManager
     /// </summary>
     public bool IsLoaded()
     {
-        return m_bLoaded;
+        return m_arrAchievements != null;
     }
     //--------------------------------------------------------------
 
@@ -119,6 +118,5 @@ public class AchievementManager
         }
 
         m_arrAchievements = achievements.ToArray();
-        m_bLoaded = true;
     }
 }

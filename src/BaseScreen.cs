@@ -12,9 +12,9 @@ public class BaseScreen : MonoBehaviour
     // Fixed Back target; empty means Back follows the history.
     protected string m_strBackName = string.Empty;
     protected bool m_bInGame = false;
-    protected bool m_bSkippable = false;
+
     // Squared movement per frame (at 480 pixels width) from which a touch counts as a swipe.
-    protected float m_fSwipeSensitivity = 10f;
+    private const float SWIPE_SENSITIVITY = 10f;
 
     //--------------------------------------------------------------
 
@@ -57,15 +57,18 @@ public class BaseScreen : MonoBehaviour
     }
     //--------------------------------------------------------------
 
+    /// <summary>
+    /// No screen is skippable, so every screen enters the history.
+    /// </summary>
     public bool IsSkippable()
     {
-        return m_bSkippable;
+        return false;
     }
     //--------------------------------------------------------------
 
     public float GetSwipeSensitivity()
     {
-        return m_fSwipeSensitivity;
+        return SWIPE_SENSITIVITY;
     }
     //--------------------------------------------------------------
 
