@@ -76,17 +76,12 @@ public class BaseCarousel : BaseScreen
     }
     //--------------------------------------------------------------
 
-    // A tap is a touch that starts in the middle of the screen and lifts (or is gone) without
-    // moving as far as a swipe.
+    // A tap is a touch that starts in the middle of the screen and ends without moving as far as
+    // a swipe.
     private void UpdateTap()
     {
         if (Input.touchCount == 0)
         {
-            if (m_bTapping)
-            {
-                m_bTapping = false;
-                SelectCurrent();
-            }
             return;
         }
 

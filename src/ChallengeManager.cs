@@ -11,7 +11,6 @@ public class ChallengeManager
     private static ChallengeManager instance;
 
     private SortedDictionary<int, Challenge> m_arrChallenges;
-    private bool m_bHeightsRefreshed = false;
 
     public static ChallengeManager GetInstance()
     {
@@ -35,17 +34,15 @@ public class ChallengeManager
     //--------------------------------------------------------------
 
     /// <summary>
-    /// Scales the starting and end points by the skin's HEIGHT_MULTIPLIER, once, when the skin
-    /// has one.
+    /// Scales the starting and end points by the skin's HEIGHT_MULTIPLIER, when the skin has one.
     /// </summary>
     public void RefreshHeights()
     {
-        if (m_bHeightsRefreshed || !SkinManager.HasVar("HEIGHT_MULTIPLIER"))
+        if (!SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
             return;
         }
 
-        m_bHeightsRefreshed = true;
         float multiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), CultureInfo.InvariantCulture);
         foreach (Challenge challenge in m_arrChallenges.Values)
         {

@@ -54,11 +54,6 @@ public class MetaManager : MonoBehaviour
 
     void Start()
     {
-        if (instance != this)
-        {
-            return;
-        }
-
         foreach (MonoBehaviour behaviour in FindObjectsOfType(typeof(MonoBehaviour)))
         {
             if (behaviour is ISingletonManager)

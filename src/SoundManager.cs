@@ -40,8 +40,7 @@ public class SoundManager : MonoBehaviour
     //--------------------------------------------------------------
 
     /// <summary>
-    /// Plays the named clip. A looping clip replaces the one the source holds; other clips play
-    /// over it once.
+    /// Plays the named clip once, over whatever is playing. No caller asks for a loop.
     /// </summary>
     public void PlaySound(string name, bool loop = false)
     {
@@ -51,17 +50,6 @@ public class SoundManager : MonoBehaviour
             m_arrClips.Add(name, (AudioClip)Resources.Load(SOUND_PATH + name, typeof(AudioClip)));
         }
 
-        AudioClip clip = m_arrClips[name];
-
-        if (loop)
-        {
-            m_audioSource.clip = clip;
-            m_audioSource.loop = true;
-            m_audioSource.Play();
-        }
-        else
-        {
-            m_audioSource.PlayOneShot(clip);
-        }
+        m_audioSource.PlayOneShot(m_arrClips[name]);
     }
 }
