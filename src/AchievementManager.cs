@@ -99,17 +99,8 @@ public class AchievementManager
     {
         List<AchievementData> achievements = new List<AchievementData>();
 
-        TextAsset achievementAsset = (TextAsset)Resources.Load(ACHIEVEMENTS_PATH, typeof(TextAsset));
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(achievementAsset.text);
-
-        foreach (XmlNode node in xmlDoc.ChildNodes[0].ChildNodes)
+        foreach (XmlNode node in Util.LoadXmlElements(ACHIEVEMENTS_PATH, "achievement"))
         {
-            if (node.Name != "achievement")
-            {
-                continue;
-            }
-
             AchievementData achievement = new AchievementData();
             achievement.Name = node.Attributes["Name"].Value;
             achievement.Target = node.Attributes["Target"].Value;

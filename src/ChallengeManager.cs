@@ -59,17 +59,8 @@ public class ChallengeManager
     {
         m_arrChallenges = new SortedDictionary<int, Challenge>();
 
-        TextAsset challengeAsset = (TextAsset)Resources.Load(ConstantManager.LOCAL_CHALLENGE_PATH, typeof(TextAsset));
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(challengeAsset.text);
-
-        foreach (XmlNode node in xmlDoc.ChildNodes[0].ChildNodes)
+        foreach (XmlNode node in Util.LoadXmlElements(ConstantManager.LOCAL_CHALLENGE_PATH, "challenge"))
         {
-            if (node.Name != "challenge")
-            {
-                continue;
-            }
-
             Challenge challenge = new Challenge();
             challenge.Index = int.Parse(node.Attributes["Index"].Value);
             challenge.Title = node.Attributes["Title"].Value;

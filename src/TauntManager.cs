@@ -48,17 +48,8 @@ public class TauntManager
     {
         m_arrTaunts = new List<Taunt>();
 
-        TextAsset tauntAsset = (TextAsset)Resources.Load(ConstantManager.TAUNT_PATH, typeof(TextAsset));
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(tauntAsset.text);
-
-        foreach (XmlNode node in xmlDoc.ChildNodes[0].ChildNodes)
+        foreach (XmlNode node in Util.LoadXmlElements(ConstantManager.TAUNT_PATH, "taunt"))
         {
-            if (node.Name != "taunt")
-            {
-                continue;
-            }
-
             Taunt taunt = new Taunt();
             taunt.Text = node.Attributes["Text"].Value;
             taunt.Size = int.Parse(node.Attributes["Size"].Value);

@@ -1,8 +1,10 @@
 using UnityEngine;
 using System.Globalization;
+using System.Xml;
 
 /// <summary>
-/// Small helpers shared by the managers: colours from hex text and the interstitial shortcut.
+/// Small helpers shared by the managers: colours from hex text, the data lists of the XML
+/// resources and the interstitial shortcut.
 /// </summary>
 public class Util
 {
@@ -20,6 +22,20 @@ public class Util
         int b = int.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
 
         return new Color(r / 255f, g / 255f, b / 255f, 1f);
+    }
+    //--------------------------------------------------------------
+
+    /// <summary>
+    /// The elements with that name among the children of the root of the XML resource at path
+    /// (the root must be the first node, as in locale).
+    /// </summary>
+    public static XmlNodeList LoadXmlElements(string path, string name)
+    {
+        TextAsset asset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+        XmlDocument xmlDoc = new XmlDocument();
+        xmlDoc.LoadXml(asset.text);
+
+        return xmlDoc.ChildNodes[0].SelectNodes(name);
     }
     //--------------------------------------------------------------
 
