@@ -6,7 +6,8 @@ using UnityEngine;
 /// </summary>
 public static class UserManager
 {
-    // Results of the last run, read by the end-of-run screen.
+    // Left by the runs (NewGame also by the challenge list) for the end-of-run screen, whose code
+    // is not in the project.
     public static bool NewGame;
     public static int LastDistance;
     public static bool DistanceToAdd;
