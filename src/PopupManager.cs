@@ -95,7 +95,7 @@ public class PopupManager : MonoBehaviour
 
     public static bool IsShowing()
     {
-        return instance != null && instance.m_bShowing;
+        return instance.m_bShowing;
     }
     //--------------------------------------------------------------
 
@@ -174,11 +174,7 @@ public class PopupManager : MonoBehaviour
             if (parameter is IconType)
             {
                 // Icons are square, centred in their row.
-                Texture2D icon = m_arrIcons[(IconType)parameter];
-                if (icon != null)
-                {
-                    GUI.DrawTexture(new Rect(rowRect.x + (width - rowHeight) / 2f, rowRect.y, rowHeight, rowHeight), icon);
-                }
+                GUI.DrawTexture(new Rect(rowRect.x + (width - rowHeight) / 2f, rowRect.y, rowHeight, rowHeight), m_arrIcons[(IconType)parameter]);
             }
             else if (parameter is Texture2D)
             {
