@@ -24,7 +24,6 @@ public class AchievementManager
     private const string VALUE_KEY = "ACH_";
 
     private AchievementData[] m_arrAchievements;
-    private bool m_bLoaded = false;
 
     public static AchievementManager GetInstance()
     {
@@ -43,7 +42,7 @@ public class AchievementManager
     /// </summary>
     public bool IsLoaded()
     {
-        return m_bLoaded;
+        return m_arrAchievements != null;
     }
     //--------------------------------------------------------------
 
@@ -100,17 +99,8 @@ public class AchievementManager
     {
         List<AchievementData> achievements = new List<AchievementData>();
 
-        TextAsset achievementAsset = (TextAsset)Resources.Load(ACHIEVEMENTS_PATH, typeof(TextAsset));
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml(achievementAsset.text);
-
-        foreach (XmlNode node in xmlDoc.ChildNodes[0].ChildNodes)
+        foreach (XmlNode node in Util.LoadXmlElements(ACHIEVEMENTS_PATH, "achievement"))
         {
-            if (node.Name != "achievement")
-            {
-                continue;
-            }
-
             AchievementData achievement = new AchievementData();
             achievement.Name = node.Attributes["Name"].Value;
             achievement.Target = node.Attributes["Target"].Value;
@@ -119,6 +109,5 @@ public class AchievementManager
         }
 
         m_arrAchievements = achievements.ToArray();
-        m_bLoaded = true;
     }
 }
