@@ -4,17 +4,11 @@ using System.Collections.Generic;
 
 public enum InMobiLogLevel
 {
-    None,
-    Debug,
-    Verbose
+    Debug
 }
 
 public enum IMErrorCode
 {
-    INTERNAL_ERROR,
-    INVALID_REQUEST,
-    NETWORK_ERROR,
-    NO_FILL
 }
 
 public static class InMobiAndroid

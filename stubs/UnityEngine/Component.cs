@@ -1,5 +1,4 @@
 // Part of the plain UnityEngine stand-in: Component, Behaviour, MonoBehaviour and the coroutine types.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -11,16 +10,9 @@ namespace UnityEngine
         internal bool m_bAwoken;
         internal bool m_bStarted;
 
-        public Component()
-        {
-        }
-
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject?.transform;
-        public string tag => m_gameObject?.tag;
         public Renderer renderer => GetComponent<Renderer>();
-        public Collider2D collider2D => GetComponent<Collider2D>();
-        public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
 
         public override string name
         {
@@ -29,10 +21,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_gameObject is null ? default(T) : m_gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_gameObject?.GetComponent(type);
         public T[] GetComponents<T>() => m_gameObject is null ? new T[0] : m_gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>() => m_gameObject is null ? default(T) : m_gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject is null ? new T[0] : m_gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -55,8 +44,6 @@ namespace UnityEngine
         internal virtual void OnDisabled()
         {
         }
-
-        public bool isActiveAndEnabled => m_bEnabled && !(m_gameObject is null) && m_gameObject.activeInHierarchy;
     }
 
     /// <summary>
@@ -67,30 +54,11 @@ namespace UnityEngine
     {
         internal int m_nGuiDepth;
 
-        public MonoBehaviour()
-        {
-        }
-
         /// <summary>Runs the routine to its first yield now, then once a frame after Update.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.m_bDone = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_owner;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
@@ -101,7 +69,7 @@ namespace UnityEngine
         internal Coroutine m_waitFor;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_fSeconds;
 

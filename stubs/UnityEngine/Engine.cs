@@ -79,7 +79,7 @@ namespace UnityEngine
             {
                 return;
             }
-            List<Component> pending = (root is null ? s_listComponents : root.GetComponentsInChildren<Component>(false).ToList())
+            List<Component> pending = (root is null ? s_listComponents : root.GetComponentsInChildren<Component>().ToList())
                 .Where(c => !c.m_bAwoken).OrderBy(c => c.m_nId).ToList();
             foreach (Component c in pending)
             {
@@ -179,17 +179,6 @@ namespace UnityEngine
             s_listCoroutines.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_listCoroutines)
-            {
-                if (ReferenceEquals(co.m_owner, owner) && (routine == null || co.m_stack.Contains(routine)))
-                {
-                    co.m_bDone = true;
-                }
-            }
         }
 
         /// <summary>Runs the routine until it yields something to wait for.</summary>
@@ -345,7 +334,6 @@ namespace UnityEngine
             }
             s_strLevelName = name;
             s_nLevelIndex = s_listSceneNames.IndexOf(name);
-            Time.s_fLevelLoadTime = Time.time;
             if (s_dictScenes.TryGetValue(name, out Action build))
             {
                 s_nBuilding++;

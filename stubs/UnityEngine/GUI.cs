@@ -1,5 +1,4 @@
 // Part of the plain UnityEngine stand-in: the immediate-mode GUI (records what is drawn; Button is true on the host's click).
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -13,9 +12,7 @@ namespace UnityEngine
 
         public static Color color = Color.white;
         public static Color backgroundColor = Color.white;
-        public static Color contentColor = Color.white;
         public static int depth;
-        public static bool enabled = true;
 
         /// <summary>Set to null, it goes back to the default skin (as at the start of every OnGUI).</summary>
         public static GUISkin skin
@@ -33,9 +30,8 @@ namespace UnityEngine
         internal static void BeginBehaviour()
         {
             s_skin = null;
-            color = backgroundColor = contentColor = Color.white;
+            color = backgroundColor = Color.white;
             depth = 0;
-            enabled = true;
         }
 
         private static void Record(string kind, Rect rect, string text, Texture2D image, GUIStyle style)
@@ -46,7 +42,7 @@ namespace UnityEngine
         /// <summary>True when this frame's click lies in the rect; the first button hit takes the click.</summary>
         private static bool Hit(Rect rect)
         {
-            if (enabled && s_vClick.HasValue && rect.Contains(s_vClick.Value))
+            if (s_vClick.HasValue && rect.Contains(s_vClick.Value))
             {
                 s_vClick = null;
                 return true;
@@ -56,8 +52,6 @@ namespace UnityEngine
 
         //--------------------------------------------------------------
         public static bool Button(Rect rect, string text) => Button(rect, text, skin.button);
-        public static bool Button(Rect rect, Texture2D image) => Button(rect, image, skin.button);
-        public static bool Button(Rect rect, GUIContent content) => Button(rect, content, skin.button);
 
         public static bool Button(Rect rect, string text, GUIStyle style)
         {
@@ -71,19 +65,10 @@ namespace UnityEngine
             return Hit(rect);
         }
 
-        public static bool Button(Rect rect, GUIContent content, GUIStyle style)
-        {
-            Record("Button", rect, content?.text, content?.image, style);
-            return Hit(rect);
-        }
-
         public static void Label(Rect rect, string text) => Label(rect, text, skin.label);
         public static void Label(Rect rect, string text, GUIStyle style) => Record("Label", rect, text, null, style);
-        public static void Label(Rect rect, GUIContent content) => Label(rect, content, skin.label);
-        public static void Label(Rect rect, GUIContent content, GUIStyle style) => Record("Label", rect, content?.text, content?.image, style);
-        public static void Label(Rect rect, Texture2D image) => Record("Label", rect, null, image, skin.label);
-        public static void Box(Rect rect, string text) => Box(rect, text, skin.box);
-        public static void Box(Rect rect, string text, GUIStyle style) => Record("Box", rect, text, null, style);
+        public static void Label(Rect rect, GUIContent content, GUIStyle style) => Record("Label", rect, content?.text, null, style);
+        public static void Box(Rect rect, string text) => Record("Box", rect, text, null, skin.box);
         public static void DrawTexture(Rect rect, Texture2D image) => Record("DrawTexture", rect, null, image, null);
     }
 
@@ -92,101 +77,44 @@ namespace UnityEngine
         public GUIStyle box = new GUIStyle { name = "box" };
         public GUIStyle button = new GUIStyle { name = "button" };
         public GUIStyle label = new GUIStyle { name = "label" };
-        public GUIStyle textField = new GUIStyle { name = "textfield" };
-        public Font font;
 
         /// <summary>Extra styles, found by name through GetStyle.</summary>
         public GUIStyle[] customStyles = new GUIStyle[0];
 
         public void AddStyle(GUIStyle style) => customStyles = customStyles.Concat(new[] { style }).ToArray();
 
-        public GUIStyle FindStyle(string styleName)
+        /// <summary>Unity logs a warning and returns a blank style when none has the name; so does this.</summary>
+        public GUIStyle GetStyle(string styleName)
         {
-            foreach (GUIStyle style in new[] { box, button, label, textField }.Concat(customStyles))
+            foreach (GUIStyle style in new[] { box, button, label }.Concat(customStyles))
             {
                 if (style != null && string.Equals(style.name, styleName, System.StringComparison.OrdinalIgnoreCase))
                 {
                     return style;
                 }
             }
-            return null;
+            return new GUIStyle { name = styleName };
         }
-
-        /// <summary>Unity logs a warning and returns a blank style when none has the name; so does this.</summary>
-        public GUIStyle GetStyle(string styleName) => FindStyle(styleName) ?? new GUIStyle { name = styleName };
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(System.Type type) => (ScriptableObject)System.Activator.CreateInstance(type, true);
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)System.Activator.CreateInstance(typeof(T), true);
     }
 
     public class GUIStyle
     {
         public string name = string.Empty;
         public int fontSize;
-        public Font font;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-        public bool wordWrap;
-        public GUIStyleState normal = new GUIStyleState();
-        public GUIStyleState hover = new GUIStyleState();
-        public GUIStyleState active = new GUIStyleState();
-
-        public GUIStyle()
-        {
-        }
-
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name;
-            fontSize = other.fontSize;
-            font = other.font;
-            fontStyle = other.fontStyle;
-            alignment = other.alignment;
-            wordWrap = other.wordWrap;
-            normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
-        }
-    }
-
-    public class GUIStyleState
-    {
-        public Texture2D background;
-        public Color textColor = Color.black;
     }
 
     public class GUIContent
     {
         public string text;
-        public Texture2D image;
-
-        public GUIContent()
-        {
-        }
 
         public GUIContent(string text)
         {
             this.text = text;
         }
-
-        public GUIContent(Texture2D image)
-        {
-            this.image = image;
-        }
-
-        public GUIContent(string text, Texture2D image)
-        {
-            this.text = text;
-            this.image = image;
-        }
-    }
-
-    public enum FontStyle
-    {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
     }
 }

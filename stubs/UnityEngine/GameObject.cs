@@ -10,7 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> m_listComponents = new List<Component>();
         internal bool m_bActive = true;
         internal bool m_bPersistent;
-        internal bool m_bPrefab;
         public string tag = "Untagged";
         private readonly Transform m_transform;
 
@@ -26,22 +25,11 @@ namespace UnityEngine
             Engine.Attach(this, m_transform);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
-        }
-
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public bool activeSelf => m_bActive;
-        /// <summary>False inside a prefab (Host.Prefab): it is not in the scene.</summary>
-        public bool activeInHierarchy => m_bActive && !m_bPrefab && (m_transform.m_parent is null || m_transform.m_parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => m_bActive && (m_transform.m_parent is null || m_transform.m_parent.gameObject.activeInHierarchy);
         public Collider2D collider2D => GetComponent<Collider2D>();
-        public Renderer renderer => GetComponent<Renderer>();
-        public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
 
         /// <summary>Components of a newly active tree that have not had Awake get it now.</summary>
         public void SetActive(bool value)
@@ -70,28 +58,26 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type) => m_listComponents.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => m_listComponents.OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>The components of the active part of the tree.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> result = new List<T>();
-            Collect(this, includeInactive, result);
+            Collect(this, result);
             return result.ToArray();
         }
 
-        private static void Collect<T>(GameObject go, bool includeInactive, List<T> result)
+        private static void Collect<T>(GameObject go, List<T> result)
         {
-            if (!includeInactive && !go.activeInHierarchy)
+            if (!go.activeInHierarchy)
             {
                 return;
             }
             result.AddRange(go.m_listComponents.OfType<T>());
             foreach (Transform child in go.m_transform.m_listChildren)
             {
-                Collect(child.gameObject, includeInactive, result);
+                Collect(child.gameObject, result);
             }
         }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string DataPath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
         public static string LastSound;
-        public static string LastUrl;
         public static bool QuitRequested;
         public static NetworkReachability Reachability = DefaultReachability();
 
@@ -35,17 +34,6 @@ namespace UnityEngine
         public static void LoadFirstScene(string name) => Engine.LoadLevel(name, false);
 
         public static void Frame() => Engine.Frame();
-
-        /// <summary>
-        /// Makes the object a prefab asset, as a scene's inspector reference to a prefab would be:
-        /// it and its tree never run (no messages, not found, no physics), but stay active, so
-        /// Instantiate gives active copies that run. Returns the object.
-        /// </summary>
-        public static GameObject Prefab(GameObject template)
-        {
-            template.m_bPrefab = true;
-            return template;
-        }
 
         public static void Touch(params Touch[] touches) => Input.s_arrNextTouches = touches;
 
@@ -73,7 +61,6 @@ namespace UnityEngine
             Drawn.Clear();
             Errors.Clear();
             LastSound = null;
-            LastUrl = null;
             QuitRequested = false;
         }
 

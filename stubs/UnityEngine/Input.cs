@@ -6,15 +6,12 @@ namespace UnityEngine
     public static class Time
     {
         private const float FRAME = 1f / 60f;
-        internal static float s_fLevelLoadTime;
 
         public static float timeScale = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; } = FRAME;
         public static float smoothDeltaTime { get; private set; } = FRAME;
-        public static float unscaledDeltaTime { get; private set; } = FRAME;
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad => time - s_fLevelLoadTime;
         public static int frameCount { get; private set; }
 
         internal static void Advance()
@@ -30,10 +27,9 @@ namespace UnityEngine
         {
             timeScale = 1f;
             time = 0f;
-            deltaTime = smoothDeltaTime = unscaledDeltaTime = FRAME;
+            deltaTime = smoothDeltaTime = FRAME;
             realtimeSinceStartup = 0f;
             frameCount = 0;
-            s_fLevelLoadTime = 0f;
         }
     }
 
@@ -41,7 +37,6 @@ namespace UnityEngine
     {
         public static int width => 480;
         public static int height => 800;
-        public static float dpi => 240f;
     }
 
     public static class Input
@@ -53,10 +48,7 @@ namespace UnityEngine
 
         public static Touch[] touches => (Touch[])s_arrTouches.Clone();
         public static int touchCount => s_arrTouches.Length;
-        public static Touch GetTouch(int index) => s_arrTouches[index];
         public static bool GetKeyDown(KeyCode key) => s_listKeys.Contains(key);
-        public static bool GetKey(KeyCode key) => s_listKeys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
 
         internal static void BeginFrame()
         {
@@ -79,8 +71,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -88,22 +78,11 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Menu = 319
+        Escape = 27
     }
 }

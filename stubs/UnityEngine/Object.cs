@@ -21,7 +21,6 @@ namespace UnityEngine
             set { m_strName = value; }
         }
 
-        public int GetInstanceID() => m_nId;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override int GetHashCode() => m_nId;
         public override bool Equals(object other) => other is Object o ? this == o : other is null && IsNull(this);
@@ -39,10 +38,8 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
 
         //--------------------------------------------------------------
-        public static Object Instantiate(Object original) => Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 

@@ -25,12 +25,6 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
         public Vector2 center;
 
-        public Vector2 offset
-        {
-            get { return center; }
-            set { center = value; }
-        }
-
         internal void FitSprite()
         {
             SpriteRenderer sr = GetComponent<SpriteRenderer>();
@@ -51,7 +45,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -60,10 +53,6 @@ namespace UnityEngine
         private bool m_bKinematic;
 
         public Vector2 velocity;
-        public float angularVelocity;
-        public float gravityScale = 1f;
-        public float mass = 1f;
-        public bool fixedAngle;
 
         /// <summary>Switching to kinematic drops the velocity.</summary>
         public bool isKinematic
@@ -75,18 +64,16 @@ namespace UnityEngine
                 if (value)
                 {
                     velocity = Vector2.zero;
-                    angularVelocity = 0f;
                 }
             }
         }
 
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-
+        /// <summary>An impulse: the velocity changes at once (unit mass).</summary>
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (!m_bKinematic)
             {
-                velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
+                velocity += force;
             }
         }
     }
@@ -181,7 +168,7 @@ namespace UnityEngine
 
         private static void Move(Rigidbody2D body, float dt, List<Collider2D> colliders, Dictionary<Collider2D, Rigidbody2D> bodies)
         {
-            body.velocity += gravity * body.gravityScale * dt;
+            body.velocity += gravity * dt;
             body.transform.position += (Vector3)(body.velocity * dt);
             List<Collider2D> own = colliders.Where(c => !c.isTrigger && ReferenceEquals(bodies[c], body)).ToList();
             List<Collider2D> solid = colliders.Where(c => !c.isTrigger && !ReferenceEquals(bodies[c], body)).ToList();

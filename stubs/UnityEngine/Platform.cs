@@ -1,4 +1,4 @@
-// Part of the plain UnityEngine stand-in: Application, PlayerPrefs, Resources, WWW, Social, Handheld, Android bridge, Debug.
+// Part of the plain UnityEngine stand-in: Application, PlayerPrefs, Resources, WWW, Social, Handheld, Android bridge.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,22 +15,18 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate = 60;
         public static string loadedLevelName => Engine.s_strLevelName;
-        public static int loadedLevel => Engine.s_nLevelIndex;
         public static NetworkReachability internetReachability => Host.Reachability;
         public static string persistentDataPath => Host.DataPath;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void LoadLevel(string name) => Engine.s_strPendingLevel = name;
-        public static void OpenURL(string url) => Host.LastUrl = url;
-        public static void Quit() => Host.QuitRequested = true;
-    }
 
-    public enum RuntimePlatform
-    {
-        WindowsEditor = 7,
-        Android = 11
+        /// <summary>No browser here: nothing opens.</summary>
+        public static void OpenURL(string url)
+        {
+        }
+
+        public static void Quit() => Host.QuitRequested = true;
     }
 
     public enum SystemLanguage
@@ -41,7 +37,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -68,20 +63,12 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, string.Empty);
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
 
         public static void DeleteAll()
         {
@@ -132,7 +119,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> s_dictCache = new Dictionary<string, Object>();
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type type)
         {
@@ -181,7 +167,7 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP GET started at once (5 s timeout); yield it in a coroutine to wait for it.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         private readonly Task m_task;
@@ -190,11 +176,9 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             m_task = Fetch(url);
         }
 
-        public string url { get; }
         public bool isDone => m_task.IsCompleted;
         public string error => isDone ? m_strError : null;
         public byte[] bytes => isDone ? m_arrBytes : new byte[0];
@@ -226,10 +210,6 @@ namespace UnityEngine
                 m_strError = e.Message;
             }
         }
-
-        public void Dispose()
-        {
-        }
     }
 
     public static class Handheld
@@ -249,9 +229,6 @@ namespace UnityEngine
         private class LocalUser : ILocalUser
         {
             public bool authenticated => false;
-            public string userName => string.Empty;
-            public string id => string.Empty;
-            public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
         }
     }
 
@@ -261,7 +238,7 @@ namespace UnityEngine
     /// No Android here: calls do nothing and answer false / 0 / null; a call typed AndroidJavaObject
     /// answers an inert object (so the game's Android-only set-up runs through as no-ops).
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -271,20 +248,11 @@ namespace UnityEngine
         {
         }
 
-        public void CallStatic(string method, params object[] args)
-        {
-        }
-
         public T Call<T>(string method, params object[] args) => Inert<T>();
         public T CallStatic<T>(string method, params object[] args) => Inert<T>();
-        public T Get<T>(string field) => Inert<T>();
         public T GetStatic<T>(string field) => Inert<T>();
 
         private static T Inert<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(string.Empty) : default(T);
-
-        public void Dispose()
-        {
-        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
@@ -293,14 +261,6 @@ namespace UnityEngine
         {
         }
     }
-
-    /// <summary>Writes to standard error, so the host's output stays clean.</summary>
-    public static class Debug
-    {
-        public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-    }
 }
 
 namespace UnityEngine.SocialPlatforms
@@ -308,8 +268,5 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
-        void Authenticate(Action<bool> callback);
     }
 }

@@ -1,5 +1,4 @@
 // Part of the plain UnityEngine stand-in: renderers, text, camera and assets (Sprite, Texture2D, TextAsset, Font, Material, audio).
-using System;
 
 namespace UnityEngine
 {
@@ -7,8 +6,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public Material material;
     }
 
     public class SpriteRenderer : Renderer
@@ -27,7 +24,6 @@ namespace UnityEngine
         public string text = string.Empty;
         public Color color = Color.white;
         public int fontSize;
-        public float characterSize = 1f;
         public float offsetZ;
         public TextAnchor anchor = TextAnchor.UpperLeft;
         public TextAlignment alignment = TextAlignment.Left;
@@ -37,14 +33,9 @@ namespace UnityEngine
     public enum TextAnchor
     {
         UpperLeft,
-        UpperCenter,
-        UpperRight,
         MiddleLeft,
         MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        MiddleRight
     }
 
     public enum TextAlignment
@@ -56,10 +47,6 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
         public Font(string name)
         {
             this.name = name;
@@ -68,16 +55,12 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
-        public Texture2D mainTexture;
     }
 
     /// <summary>An orthographic camera; Camera.main is created on demand.</summary>
     public class Camera : Behaviour
     {
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public bool orthographic = true;
-        public float orthographicSize = 5f;
 
         public static Camera main
         {
@@ -103,29 +86,12 @@ namespace UnityEngine
                 return found;
             }
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            Vector3 c = transform.position;
-            float h = orthographicSize;
-            float w = h * Screen.width / Screen.height;
-            return new Vector3(c.x + (p.x / Screen.width * 2f - 1f) * w, c.y + (p.y / Screen.height * 2f - 1f) * h, c.z + p.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 c = transform.position;
-            float h = orthographicSize;
-            float w = h * Screen.width / Screen.height;
-            return new Vector3(((p.x - c.x) / w + 1f) / 2f * Screen.width, ((p.y - c.y) / h + 1f) / 2f * Screen.height, p.z - c.z);
-        }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
@@ -135,7 +101,6 @@ namespace UnityEngine
             Sprite s = new Sprite();
             s.texture = texture;
             s.rect = rect;
-            s.pivot = pivot;
             s.pixelsPerUnit = pixelsPerUnit;
             s.name = texture != null ? texture.name : string.Empty;
             return s;
@@ -146,7 +111,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public TextureFormat format = TextureFormat.ARGB32;
 
         public Texture2D(int width, int height)
         {
@@ -154,14 +118,8 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
-        {
-            this.format = format;
-        }
-
         public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height)
         {
-            this.format = format;
         }
 
         /// <summary>Reads the width and height from a PNG or JPEG header; false for other data.</summary>
@@ -208,18 +166,10 @@ namespace UnityEngine
         public void Compress(bool highQuality)
         {
         }
-
-        public void Apply()
-        {
-        }
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
-        RGB24 = 3,
-        RGBA32 = 4,
         ARGB32 = 5
     }
 
@@ -238,7 +188,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
     }
 
     /// <summary>Plays nothing; Play and PlayOneShot set Host.LastSound.</summary>
@@ -246,24 +195,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
-        public float volume = 1f;
-        public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            if (clip != null)
-            {
-                Host.LastSound = clip.name;
-                isPlaying = true;
-            }
-        }
+        public void Play() => PlayOneShot(clip);
 
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip sound) => PlayOneShot(sound, 1f);
-
-        public void PlayOneShot(AudioClip sound, float volumeScale)
+        public void PlayOneShot(AudioClip sound)
         {
             if (sound != null)
             {

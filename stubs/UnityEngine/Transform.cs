@@ -1,11 +1,10 @@
 // Part of the plain UnityEngine stand-in: UnityEngine.Transform (a real parent/child hierarchy, world values through parents).
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_vLocalPosition;
         internal Quaternion m_qLocalRotation = Quaternion.identity;
@@ -23,22 +22,10 @@ namespace UnityEngine
             set { m_vLocalPosition = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return m_qLocalRotation; }
-            set { m_qLocalRotation = value; }
-        }
-
         public Vector3 localScale
         {
             get { return m_vLocalScale; }
             set { m_vLocalScale = value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return m_qLocalRotation.eulerAngles; }
-            set { m_qLocalRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 position
@@ -53,37 +40,23 @@ namespace UnityEngine
             set { m_qLocalRotation = m_parent is null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale => m_parent is null ? m_vLocalScale : Vector3.Scale(m_parent.lossyScale, m_vLocalScale);
 
         public Transform root => m_parent is null ? this : m_parent.root;
-        public int childCount => m_listChildren.Count;
         public Transform GetChild(int index) => m_listChildren[index];
 
         /// <summary>Setting the parent keeps the world position, rotation and scale.</summary>
         public Transform parent
         {
             get { return m_parent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            Vector3 pos = position;
-            Quaternion rot = rotation;
-            Vector3 scale = lossyScale;
-            m_parent?.m_listChildren.Remove(this);
-            m_parent = parent;
-            m_parent?.m_listChildren.Add(this);
-            if (worldPositionStays)
+            set
             {
+                Vector3 pos = position;
+                Quaternion rot = rotation;
+                Vector3 scale = lossyScale;
+                m_parent?.m_listChildren.Remove(this);
+                m_parent = value;
+                m_parent?.m_listChildren.Add(this);
                 position = pos;
                 rotation = rot;
                 m_vLocalScale = m_parent is null ? scale : Divide(scale, m_parent.lossyScale);
@@ -112,7 +85,5 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public IEnumerator GetEnumerator() => m_listChildren.ToList().GetEnumerator();
     }
 }
