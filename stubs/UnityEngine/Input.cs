@@ -10,7 +10,7 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; } = FRAME;
-        public static float smoothDeltaTime { get; private set; } = FRAME;
+        public static float smoothDeltaTime => deltaTime;
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -18,7 +18,6 @@ namespace UnityEngine
         {
             frameCount++;
             deltaTime = FRAME * timeScale;
-            smoothDeltaTime = deltaTime;
             time += deltaTime;
             realtimeSinceStartup += FRAME;
         }
@@ -27,7 +26,7 @@ namespace UnityEngine
         {
             timeScale = 1f;
             time = 0f;
-            deltaTime = smoothDeltaTime = FRAME;
+            deltaTime = FRAME;
             realtimeSinceStartup = 0f;
             frameCount = 0;
         }

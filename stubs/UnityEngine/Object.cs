@@ -100,7 +100,6 @@ namespace UnityEngine
                 }
             }
             root.name = source.name + "(Clone)";
-            root.transform.localScale = source.transform.localScale;
             root.transform.position = position ?? source.transform.position;
             root.transform.rotation = rotation ?? source.transform.rotation;
             Engine.AwakeTree(root);
