@@ -11,12 +11,6 @@ namespace UnityEngine
 
         /// <summary>Disabling drops the collider's contacts: enabled again, it enters anew.</summary>
         internal override void OnDisabled() => m_nShape++;
-
-        internal virtual bool GetBox(out Vector2 center, out Vector2 half)
-        {
-            center = half = Vector2.zero;
-            return false;
-        }
     }
 
     /// <summary>An axis-aligned box: center = transform.position + center, size = size * |lossyScale| (rotation ignored).</summary>
@@ -34,12 +28,11 @@ namespace UnityEngine
             }
         }
 
-        internal override bool GetBox(out Vector2 c, out Vector2 half)
+        internal void GetBox(out Vector2 c, out Vector2 half)
         {
             Vector3 scale = transform.lossyScale;
             c = (Vector2)transform.position + center;
             half = new Vector2(size.x * Mathf.Abs(scale.x), size.y * Mathf.Abs(scale.y)) * 0.5f;
-            return true;
         }
     }
 
@@ -87,7 +80,7 @@ namespace UnityEngine
 
         private static Dictionary<long, Contact> s_dictTouching = new Dictionary<long, Contact>();
 
-        private record struct Contact(Collider2D A, Collider2D B, int ShapeA, int ShapeB);
+        private record struct Contact(BoxCollider2D A, BoxCollider2D B, int ShapeA, int ShapeB);
 
         internal static void Reset()
         {
@@ -108,7 +101,7 @@ namespace UnityEngine
             return null;
         }
 
-        private static bool Overlap(Collider2D a, Collider2D b, float margin, out Vector2 depth)
+        private static bool Overlap(BoxCollider2D a, BoxCollider2D b, float margin, out Vector2 depth)
         {
             a.GetBox(out Vector2 ca, out Vector2 ha);
             b.GetBox(out Vector2 cb, out Vector2 hb);
@@ -119,9 +112,9 @@ namespace UnityEngine
         /// <summary>Moves the bodies, pushes them out of solid boxes, then sends trigger enter/exit.</summary>
         internal static void Step(float dt)
         {
-            List<Collider2D> colliders = Engine.s_listComponents.OfType<Collider2D>()
-                .Where(c => c.enabled && !c.m_bDestroyed && c.gameObject.activeInHierarchy && c.GetBox(out _, out _)).ToList();
-            Dictionary<Collider2D, Rigidbody2D> bodies = new Dictionary<Collider2D, Rigidbody2D>(ReferenceEqualityComparer.Instance);
+            List<BoxCollider2D> colliders = Engine.s_listComponents.OfType<BoxCollider2D>()
+                .Where(c => c.enabled && !c.m_bDestroyed && c.gameObject.activeInHierarchy).ToList();
+            Dictionary<BoxCollider2D, Rigidbody2D> bodies = new Dictionary<BoxCollider2D, Rigidbody2D>(ReferenceEqualityComparer.Instance);
             colliders.ForEach(c => bodies[c] = BodyOf(c));
             foreach (Rigidbody2D body in Engine.s_listComponents.OfType<Rigidbody2D>().ToList())
             {
@@ -136,8 +129,8 @@ namespace UnityEngine
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider2D a = colliders[i];
-                    Collider2D b = colliders[j];
+                    BoxCollider2D a = colliders[i];
+                    BoxCollider2D b = colliders[j];
                     Rigidbody2D ba = bodies[a];
                     Rigidbody2D bb = bodies[b];
                     if ((a.isTrigger || b.isTrigger) && (!(ba is null) || !(bb is null)) && !ReferenceEquals(ba, bb) && Overlap(a, b, -CONTACT, out _))
@@ -166,18 +159,18 @@ namespace UnityEngine
 
         private static long Key(Collider2D a, Collider2D b) => ((long)System.Math.Min(a.m_nId, b.m_nId) << 32) | (uint)System.Math.Max(a.m_nId, b.m_nId);
 
-        private static void Move(Rigidbody2D body, float dt, List<Collider2D> colliders, Dictionary<Collider2D, Rigidbody2D> bodies)
+        private static void Move(Rigidbody2D body, float dt, List<BoxCollider2D> colliders, Dictionary<BoxCollider2D, Rigidbody2D> bodies)
         {
             body.velocity += gravity * dt;
             body.transform.position += (Vector3)(body.velocity * dt);
-            List<Collider2D> own = colliders.Where(c => !c.isTrigger && ReferenceEquals(bodies[c], body)).ToList();
-            List<Collider2D> solid = colliders.Where(c => !c.isTrigger && !ReferenceEquals(bodies[c], body)).ToList();
+            List<BoxCollider2D> own = colliders.Where(c => !c.isTrigger && ReferenceEquals(bodies[c], body)).ToList();
+            List<BoxCollider2D> solid = colliders.Where(c => !c.isTrigger && !ReferenceEquals(bodies[c], body)).ToList();
             for (int pass = 0; pass < 4; pass++)
             {
                 bool moved = false;
-                foreach (Collider2D a in own)
+                foreach (BoxCollider2D a in own)
                 {
-                    foreach (Collider2D b in solid)
+                    foreach (BoxCollider2D b in solid)
                     {
                         if (!Overlap(a, b, 0f, out Vector2 depth))
                         {
