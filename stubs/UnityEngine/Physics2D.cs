@@ -101,11 +101,13 @@ namespace UnityEngine
             return null;
         }
 
-        private static bool Overlap(BoxCollider2D a, BoxCollider2D b, float margin, out Vector2 depth)
+        /// <summary>apart = a's center - b's center; depth = how far they overlap on each axis.</summary>
+        private static bool Overlap(BoxCollider2D a, BoxCollider2D b, float margin, out Vector2 depth, out Vector2 apart)
         {
             a.GetBox(out Vector2 ca, out Vector2 ha);
             b.GetBox(out Vector2 cb, out Vector2 hb);
-            depth = new Vector2(ha.x + hb.x - Mathf.Abs(ca.x - cb.x), ha.y + hb.y - Mathf.Abs(ca.y - cb.y));
+            apart = ca - cb;
+            depth = new Vector2(ha.x + hb.x - Mathf.Abs(apart.x), ha.y + hb.y - Mathf.Abs(apart.y));
             return depth.x > margin && depth.y > margin;
         }
 
@@ -133,7 +135,7 @@ namespace UnityEngine
                     BoxCollider2D b = colliders[j];
                     Rigidbody2D ba = bodies[a];
                     Rigidbody2D bb = bodies[b];
-                    if ((a.isTrigger || b.isTrigger) && (!(ba is null) || !(bb is null)) && !ReferenceEquals(ba, bb) && Overlap(a, b, -CONTACT, out _))
+                    if ((a.isTrigger || b.isTrigger) && (!(ba is null) || !(bb is null)) && !ReferenceEquals(ba, bb) && Overlap(a, b, -CONTACT, out _, out _))
                     {
                         touching[Key(a, b)] = new Contact(a, b, a.m_nShape, b.m_nShape);
                     }
@@ -172,32 +174,20 @@ namespace UnityEngine
                 {
                     foreach (BoxCollider2D b in solid)
                     {
-                        if (!Overlap(a, b, 0f, out Vector2 depth))
+                        if (!Overlap(a, b, 0f, out Vector2 depth, out Vector2 apart))
                         {
                             continue;
                         }
-                        a.GetBox(out Vector2 ca, out _);
-                        b.GetBox(out Vector2 cb, out _);
-                        Vector3 push;
-                        if (depth.x < depth.y)
+                        // Out along the axis of least overlap, away from b; a velocity into b stops.
+                        int axis = depth.x < depth.y ? 0 : 1;
+                        float sign = apart[axis] >= 0f ? 1f : -1f;
+                        Vector2 push = Vector2.zero;
+                        push[axis] = sign * depth[axis];
+                        if (body.velocity[axis] * sign < 0f)
                         {
-                            float sign = ca.x >= cb.x ? 1f : -1f;
-                            push = new Vector3(sign * depth.x, 0f, 0f);
-                            if (body.velocity.x * sign < 0f)
-                            {
-                                body.velocity.x = 0f;
-                            }
+                            body.velocity[axis] = 0f;
                         }
-                        else
-                        {
-                            float sign = ca.y >= cb.y ? 1f : -1f;
-                            push = new Vector3(0f, sign * depth.y, 0f);
-                            if (body.velocity.y * sign < 0f)
-                            {
-                                body.velocity.y = 0f;
-                            }
-                        }
-                        body.transform.position += push;
+                        body.transform.position += (Vector3)push;
                         moved = true;
                     }
                 }
