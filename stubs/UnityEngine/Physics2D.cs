@@ -11,12 +11,6 @@ namespace UnityEngine
 
         /// <summary>Disabling drops the collider's contacts: enabled again, it enters anew.</summary>
         internal override void OnDisabled() => m_nShape++;
-
-        internal virtual bool GetBox(out Vector2 center, out Vector2 half)
-        {
-            center = half = Vector2.zero;
-            return false;
-        }
     }
 
     /// <summary>An axis-aligned box: center = transform.position + center, size = size * |lossyScale| (rotation ignored).</summary>
@@ -24,12 +18,6 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
         public Vector2 center;
-
-        public Vector2 offset
-        {
-            get { return center; }
-            set { center = value; }
-        }
 
         internal void FitSprite()
         {
@@ -40,18 +28,16 @@ namespace UnityEngine
             }
         }
 
-        internal override bool GetBox(out Vector2 c, out Vector2 half)
+        internal void GetBox(out Vector2 c, out Vector2 half)
         {
             Vector3 scale = transform.lossyScale;
             c = (Vector2)transform.position + center;
             half = new Vector2(size.x * Mathf.Abs(scale.x), size.y * Mathf.Abs(scale.y)) * 0.5f;
-            return true;
         }
     }
 
     public enum ForceMode2D
     {
-        Force,
         Impulse
     }
 
@@ -60,10 +46,6 @@ namespace UnityEngine
         private bool m_bKinematic;
 
         public Vector2 velocity;
-        public float angularVelocity;
-        public float gravityScale = 1f;
-        public float mass = 1f;
-        public bool fixedAngle;
 
         /// <summary>Switching to kinematic drops the velocity.</summary>
         public bool isKinematic
@@ -75,18 +57,16 @@ namespace UnityEngine
                 if (value)
                 {
                     velocity = Vector2.zero;
-                    angularVelocity = 0f;
                 }
             }
         }
 
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-
+        /// <summary>An impulse: the velocity changes at once (unit mass).</summary>
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (!m_bKinematic)
             {
-                velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
+                velocity += force;
             }
         }
     }
@@ -100,7 +80,7 @@ namespace UnityEngine
 
         private static Dictionary<long, Contact> s_dictTouching = new Dictionary<long, Contact>();
 
-        private record struct Contact(Collider2D A, Collider2D B, int ShapeA, int ShapeB);
+        private record struct Contact(BoxCollider2D A, BoxCollider2D B, int ShapeA, int ShapeB);
 
         internal static void Reset()
         {
@@ -121,20 +101,22 @@ namespace UnityEngine
             return null;
         }
 
-        private static bool Overlap(Collider2D a, Collider2D b, float margin, out Vector2 depth)
+        /// <summary>apart = a's center - b's center; depth = how far they overlap on each axis.</summary>
+        private static bool Overlap(BoxCollider2D a, BoxCollider2D b, float margin, out Vector2 depth, out Vector2 apart)
         {
             a.GetBox(out Vector2 ca, out Vector2 ha);
             b.GetBox(out Vector2 cb, out Vector2 hb);
-            depth = new Vector2(ha.x + hb.x - Mathf.Abs(ca.x - cb.x), ha.y + hb.y - Mathf.Abs(ca.y - cb.y));
+            apart = ca - cb;
+            depth = new Vector2(ha.x + hb.x - Mathf.Abs(apart.x), ha.y + hb.y - Mathf.Abs(apart.y));
             return depth.x > margin && depth.y > margin;
         }
 
         /// <summary>Moves the bodies, pushes them out of solid boxes, then sends trigger enter/exit.</summary>
         internal static void Step(float dt)
         {
-            List<Collider2D> colliders = Engine.s_listComponents.OfType<Collider2D>()
-                .Where(c => c.enabled && !c.m_bDestroyed && c.gameObject.activeInHierarchy && c.GetBox(out _, out _)).ToList();
-            Dictionary<Collider2D, Rigidbody2D> bodies = new Dictionary<Collider2D, Rigidbody2D>(ReferenceEqualityComparer.Instance);
+            List<BoxCollider2D> colliders = Engine.s_listComponents.OfType<BoxCollider2D>()
+                .Where(c => c.enabled && !c.m_bDestroyed && c.gameObject.activeInHierarchy).ToList();
+            Dictionary<BoxCollider2D, Rigidbody2D> bodies = new Dictionary<BoxCollider2D, Rigidbody2D>(ReferenceEqualityComparer.Instance);
             colliders.ForEach(c => bodies[c] = BodyOf(c));
             foreach (Rigidbody2D body in Engine.s_listComponents.OfType<Rigidbody2D>().ToList())
             {
@@ -149,11 +131,11 @@ namespace UnityEngine
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider2D a = colliders[i];
-                    Collider2D b = colliders[j];
+                    BoxCollider2D a = colliders[i];
+                    BoxCollider2D b = colliders[j];
                     Rigidbody2D ba = bodies[a];
                     Rigidbody2D bb = bodies[b];
-                    if ((a.isTrigger || b.isTrigger) && (!(ba is null) || !(bb is null)) && !ReferenceEquals(ba, bb) && Overlap(a, b, -CONTACT, out _))
+                    if ((a.isTrigger || b.isTrigger) && (!(ba is null) || !(bb is null)) && !ReferenceEquals(ba, bb) && Overlap(a, b, -CONTACT, out _, out _))
                     {
                         touching[Key(a, b)] = new Contact(a, b, a.m_nShape, b.m_nShape);
                     }
@@ -179,45 +161,33 @@ namespace UnityEngine
 
         private static long Key(Collider2D a, Collider2D b) => ((long)System.Math.Min(a.m_nId, b.m_nId) << 32) | (uint)System.Math.Max(a.m_nId, b.m_nId);
 
-        private static void Move(Rigidbody2D body, float dt, List<Collider2D> colliders, Dictionary<Collider2D, Rigidbody2D> bodies)
+        private static void Move(Rigidbody2D body, float dt, List<BoxCollider2D> colliders, Dictionary<BoxCollider2D, Rigidbody2D> bodies)
         {
-            body.velocity += gravity * body.gravityScale * dt;
+            body.velocity += gravity * dt;
             body.transform.position += (Vector3)(body.velocity * dt);
-            List<Collider2D> own = colliders.Where(c => !c.isTrigger && ReferenceEquals(bodies[c], body)).ToList();
-            List<Collider2D> solid = colliders.Where(c => !c.isTrigger && !ReferenceEquals(bodies[c], body)).ToList();
+            List<BoxCollider2D> own = colliders.Where(c => !c.isTrigger && ReferenceEquals(bodies[c], body)).ToList();
+            List<BoxCollider2D> solid = colliders.Where(c => !c.isTrigger && !ReferenceEquals(bodies[c], body)).ToList();
             for (int pass = 0; pass < 4; pass++)
             {
                 bool moved = false;
-                foreach (Collider2D a in own)
+                foreach (BoxCollider2D a in own)
                 {
-                    foreach (Collider2D b in solid)
+                    foreach (BoxCollider2D b in solid)
                     {
-                        if (!Overlap(a, b, 0f, out Vector2 depth))
+                        if (!Overlap(a, b, 0f, out Vector2 depth, out Vector2 apart))
                         {
                             continue;
                         }
-                        a.GetBox(out Vector2 ca, out _);
-                        b.GetBox(out Vector2 cb, out _);
-                        Vector3 push;
-                        if (depth.x < depth.y)
+                        // Out along the axis of least overlap, away from b; a velocity into b stops.
+                        int axis = depth.x < depth.y ? 0 : 1;
+                        float sign = apart[axis] >= 0f ? 1f : -1f;
+                        Vector2 push = Vector2.zero;
+                        push[axis] = sign * depth[axis];
+                        if (body.velocity[axis] * sign < 0f)
                         {
-                            float sign = ca.x >= cb.x ? 1f : -1f;
-                            push = new Vector3(sign * depth.x, 0f, 0f);
-                            if (body.velocity.x * sign < 0f)
-                            {
-                                body.velocity.x = 0f;
-                            }
+                            body.velocity[axis] = 0f;
                         }
-                        else
-                        {
-                            float sign = ca.y >= cb.y ? 1f : -1f;
-                            push = new Vector3(0f, sign * depth.y, 0f);
-                            if (body.velocity.y * sign < 0f)
-                            {
-                                body.velocity.y = 0f;
-                            }
-                        }
-                        body.transform.position += push;
+                        body.transform.position += (Vector3)push;
                         moved = true;
                     }
                 }
