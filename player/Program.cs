@@ -21,7 +21,7 @@ public static class Program
         Console.WriteLine("MainScreen loaded. One command a line; \"look\" shows the state.");
         Console.WriteLine(Commands.USAGE);
         string line;
-        while (!Host.QuitRequested && (line = Console.ReadLine()) != null && !Commands.IsQuit(line))
+        while ((line = Console.ReadLine()) != null && !Commands.IsQuit(line))
         {
             Console.WriteLine("> " + line.Trim());
             try

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string DataPath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
         public static string LastSound;
-        public static bool QuitRequested;
         public static NetworkReachability Reachability = DefaultReachability();
 
         /// <summary>Exceptions thrown by game messages and coroutines (Unity logs them and goes on).</summary>
@@ -61,7 +60,6 @@ namespace UnityEngine
             Drawn.Clear();
             Errors.Clear();
             LastSound = null;
-            QuitRequested = false;
         }
 
         private static NetworkReachability DefaultReachability()

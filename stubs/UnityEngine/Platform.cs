@@ -25,8 +25,6 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
         }
-
-        public static void Quit() => Host.QuitRequested = true;
     }
 
     public enum SystemLanguage
