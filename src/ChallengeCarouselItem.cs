@@ -94,8 +94,8 @@ public class ChallengeCarouselItem : CarouselItem
 
         m_challengeData = m_objData as Challenge;
 
-        // The saved colour choice overrides the colours set above, including the dimmed alpha on
-        // locked cards. It is not range-checked.
+        // The saved colour choice overrides the colours set above; locked cards keep their dimmed
+        // alpha. It is not range-checked.
         Title.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
         UnlockText.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
         RewardCoinsText.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
@@ -104,6 +104,11 @@ public class ChallengeCarouselItem : CarouselItem
         Description.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
         Index.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
         Background.GetComponent<SpriteRenderer>().color = ConstantManager.BK_COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
+
+        if (!(m_objData as Challenge).Unlocked)
+        {
+            Title.color = UnlockText.color = new Color(Title.color.r, Title.color.g, Title.color.b, 0.5f);
+        }
     }
     //--------------------------------------------------------------
 

@@ -177,7 +177,7 @@ public class Level : MonoBehaviour
         float heightMultiplier = 1f;
         if (SkinManager.IsLoaded() && SkinManager.HasVar("HEIGHT_MULTIPLIER"))
         {
-          heightMultiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"));
+          heightMultiplier = float.Parse(SkinManager.GetVar("HEIGHT_MULTIPLIER"), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         GameObject obj;

@@ -277,9 +277,8 @@ public class LevelElement : MonoBehaviour {
 				// Period is the start fraction between Params[0] and Params[1]: with Params (-1,
 				// 1) and Period 0.5 the block starts at 0 and first heads toward Params[1].
 				posX = Mathf.Lerp(Params[0], Params[1], Period);
-				// True when the first leg runs toward smaller values; the first restart in Update
-				// then begins at Params[0].
-				m_bChangeDirection = (Params[0] - Params[1]) > 0.0f;
+				// The first leg ends at Params[1], so the first restart in Update begins there.
+				m_bChangeDirection = false;
 				
 				m_nTimer = 0.0f;
 				m_nInitialPosition = posX;
@@ -490,7 +489,7 @@ public class LevelElement : MonoBehaviour {
 					Mathf.Clamp01(Time.smoothDeltaTime * 60.0f) * 0.2f;
 			if((int) m_fAnimationIndex != m_nCurrentAnimationIndex) {
 				m_nCurrentAnimationIndex = (int) m_fAnimationIndex;
-				if(m_nCurrentAnimationIndex < Animation.Length - 1) {
+				if(m_nCurrentAnimationIndex < Animation.Length) {
 					m_renderer.sprite =
 						Animation[m_nCurrentAnimationIndex];
 				} else {
@@ -577,9 +576,9 @@ public class LevelElement : MonoBehaviour {
 			}
 			
 			case ElementType.PivotRotatingBlock :{
-				// The pivot scrolls with the level; the orbit's x is taken from Position and not
-				// from the pivot.
-				m_PivotPosition = m_PivotPosition + RollingBackground.Speed;
+				// The pivot scrolls with the level, scaled by time like the other elements; the
+				// orbit's x is taken from Position and not from the pivot.
+				m_PivotPosition = m_PivotPosition + RollingBackground.Speed * Time.timeScale;
 				m_nTimer += (ClockWise ? 1 : -1) * Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
 				transform.position =
 						new Vector3(Position 

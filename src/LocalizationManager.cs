@@ -69,7 +69,7 @@ public class LocalizationManager : MonoBehaviour
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.LoadXml(localeAsset.text);
 
-		foreach(XmlNode rootNode in xmlDoc.ChildNodes[0].ChildNodes)
+		foreach(XmlNode rootNode in xmlDoc.DocumentElement.ChildNodes)
 		{
 			if(rootNode.NodeType != XmlNodeType.Element)
 			{

@@ -104,6 +104,8 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 		inmobiParams.Add("gender", "GENDER_MALE");
 		InMobiAndroid.init(SkinManager.GetVar("InmobiId") ?? "YOUR_INMOBI_ID", inmobiParams);
 		InMobiAndroid.loadInterstitial(SkinManager.GetVar("InmobiId") ?? "YOUR_INMOBI_ID");
+		InMobiAndroidManager.onInterstitialFailedEvent -= InMobiAndroidManager_onInterstitialFailedEvent;
+		InMobiAndroidManager.onInterstitialLoadedEvent -= InMobiAndroidManager_onInterstitialLoadedEvent;
 		InMobiAndroidManager.onInterstitialFailedEvent += InMobiAndroidManager_onInterstitialFailedEvent;
 		InMobiAndroidManager.onInterstitialLoadedEvent += InMobiAndroidManager_onInterstitialLoadedEvent;
 		InMobiAndroid.setLogLevel(InMobiLogLevel.Debug);
@@ -146,7 +148,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 		// hide that SDK's picture ads and app list.
 		if(SkinManager.GetVar("Market") == "9APPS")
 		{
-			AdSdk.setLocationQuantity(int.Parse(SkinManager.GetVar("9APPS_LOCATION") ?? "5"));
+			AdSdk.setLocationQuantity(int.Parse(SkinManager.GetVar("9APPS_POSITION") ?? "5"));
 			AdSdk.activityStart();
 			AdSdk.setTimeChestAnimation(true);
 
@@ -332,7 +334,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 				promoDoc.XmlResolver = null;
 				promoDoc.LoadXml(webRequest.text); 
 
-				foreach(XmlNode rootNode in promoDoc.ChildNodes[0].ChildNodes)
+				foreach(XmlNode rootNode in promoDoc.DocumentElement.ChildNodes)
 				{
 					if(rootNode.Name == "name")
 					{
@@ -688,6 +690,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 					promo = "TXT_POPUP_LIKE_GAME";
 					promoParams = new object[] { FacebookManager.GetInstance().GetScreenshot(), "TXT_POPUP_SHARE" };
 					title = "SHARE";
+					shareScreen = true;
 					promoCallback = delegate { UserManager.Share(string.Empty); };
 				}
 				else if(AchievementManager.GetInstance().Get("FB_CONNECT") > 0 && AchievementManager.GetInstance().Get("FB_INVITE") <= 0 && hasConnection)

@@ -36,7 +36,7 @@ public class RollingBackground : MonoBehaviour
 			RefreshVars();
 			if(SkinManager.HasVar("COLLISION_OFFSET"))
 			{
-				m_fCollisionOffset = float.Parse(SkinManager.GetVar("COLLISION_OFFSET"));
+				m_fCollisionOffset = float.Parse(SkinManager.GetVar("COLLISION_OFFSET"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}

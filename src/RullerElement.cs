@@ -8,16 +8,17 @@ public class RullerElement : MonoBehaviour
 	private float alpha = 0f;
 	private bool m_bHideTexts = false;
 	private bool m_bWhiteElements = false;
+	private int m_nMeter = 0;
 	
 	public int GetMeter()
 	{
-		return int.Parse(Meter1.text);
+		return m_nMeter;
 	}
 	
 	public void SetMeter(int m)
 	{
-		// Negative meters show "-", and GetMeter's int.Parse throws on that text or on an empty
-		// string.
+		// Negative meters show "-"; the meter itself is kept apart from the texts.
+		m_nMeter = m;
 		Meter1.text = (m >= 0) ? "" + m : "-";
 		Meter2.text = (m+1 >= 0) ? "" + (m+1) : "-";
 	}

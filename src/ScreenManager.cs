@@ -374,7 +374,7 @@ public class ScreenManager : MonoBehaviour
                 // Touches above the UpperMargin fraction of the height are ignored, and so are
                 // in-game touches below the bottom margin while the tool overlay is showing. Such
                 // a touch still counts as a swipe, so the gesture state is not reset.
-                if(touch.position.y > Screen.height * UpperMargin || ((touch.position.y < Screen.height * s_fBottomMargin && OverlayManager.GetInstance().IsVisible("ToolOverlay")) && m_currentScreen.InGame()))
+                if(touch.position.y > Screen.height * UpperMargin || ((touch.position.y < Screen.height * s_fBottomMargin && OverlayManager.GetInstance() != null && OverlayManager.GetInstance().IsVisible("ToolOverlay")) && m_currentScreen.InGame()))
                 {
                     continue;
                 }

@@ -78,10 +78,9 @@ public class SkinManager : MonoBehaviour
             {
                 ParseXml(zip, entry);
             }
-            else if (entry.Name.Contains(".wav") || entry.Name.Contains(".mp3"))
+            else if (entry.IsDirectory || entry.Name.Contains(".wav") || entry.Name.Contains(".mp3"))
             {
-                // Audio entries are skipped. Every other entry is treated as an image, including
-                // folder entries.
+                // Folder and audio entries are skipped. Every other entry is treated as an image.
                 continue;
             }
             else
@@ -100,9 +99,8 @@ public class SkinManager : MonoBehaviour
         // No resolver, so external entities and DTDs are never fetched while loading the document.
         doc.XmlResolver = null;
         doc.Load(stream);
-        // Only the children of the first top-level node are read; a leading XML declaration would
-        // be that first node.
-        foreach (System.Xml.XmlNode node in doc.ChildNodes[0].ChildNodes)
+        // Only the children of the root element are read.
+        foreach (System.Xml.XmlNode node in doc.DocumentElement.ChildNodes)
         {
             if (node.Name == "colors")
             {
@@ -138,18 +136,17 @@ public class SkinManager : MonoBehaviour
     public void ParseTexture(ICSharpCode.SharpZipLib.Zip.ZipFile file, ICSharpCode.SharpZipLib.Zip.ZipEntry entry)
     {
         System.IO.Stream stream = file.GetInputStream(entry);
-        // A single Read is assumed to fill the whole entry; entry.Size must be known and fit in an
-        // int.
+        // Reads until the whole entry is in; entry.Size must be known and fit in an int.
         byte[] buffer = new byte[(int)entry.Size];
-        stream.Read(buffer, 0, buffer.Length);
+        ICSharpCode.SharpZipLib.Core.StreamUtils.ReadFully(stream, buffer);
         
         Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false, true);
         // The 4x4 size is a placeholder; LoadImage resizes the texture to the decoded image.
         texture.LoadImage(buffer);
         texture.Compress(false);
         // Key is the name up to its first dot, folder path included: "ui/btn.png" becomes
-        // "ui/btn". Duplicate keys throw.
-        string name = entry.Name.Substring(0, entry.Name.IndexOf("."));
+        // "ui/btn", and a name without a dot is kept whole. Duplicate keys throw.
+        string name = entry.Name.IndexOf(".") < 0 ? entry.Name : entry.Name.Substring(0, entry.Name.IndexOf("."));
         s_currentSkin.Textures.Add(name, texture);
     
     }

@@ -26,8 +26,7 @@ public class Util
     //--------------------------------------------------------------
 
     /// <summary>
-    /// The elements with that name among the children of the root of the XML resource at path
-    /// (the root must be the first node, as in locale).
+    /// The elements with that name among the children of the root of the XML resource at path.
     /// </summary>
     public static XmlNodeList LoadXmlElements(string path, string name)
     {
@@ -35,7 +34,7 @@ public class Util
         XmlDocument xmlDoc = new XmlDocument();
         xmlDoc.LoadXml(asset.text);
 
-        return xmlDoc.ChildNodes[0].SelectNodes(name);
+        return xmlDoc.DocumentElement.SelectNodes(name);
     }
     //--------------------------------------------------------------
 

@@ -73,6 +73,8 @@ public class GameOverTests
         MainLogic.ChallengeData = ChallengeManager.GetInstance().GetChallenges()[2];
         Play.Run("go GameScreen");
         Play.Until(PopupManager.IsShowing, 1500);
+        // Three coins picked up before the death.
+        MainLogic.Score = 3f;
         float height = MainLogic.CurrentHeight;
 
         Play.Run(PAY, "frames 1");
@@ -87,6 +89,7 @@ public class GameOverTests
         Assert.True(PopupManager.IsShowing() && Drawn("Game Over"));
         // Neither zeroed nor sent back to the starting point (20).
         Assert.Equal(height, MainLogic.CurrentHeight);
+        Assert.Equal(3f, MainLogic.Score);
 
         Play.Run(PAY);
         Assert.False(PopupManager.IsShowing());

@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -120,5 +123,53 @@ public class RulesTests
         Assert.True(SkinManager.HasTexture("btn_jump"));
         Assert.False(SkinManager.HasTexture("skin"));
         Assert.True(Assert.Single(SkinManager.GetAllSprites("anim_walk")).texture.width > 0);
+    }
+
+    [Fact]
+    public void ASkinZipWithFoldersLoadsWholeAndItsDotDecimalsReadTheSameUnderACommaLocale()
+    {
+        Play.Start();
+        string test = Path.Combine(Host.ResourcesPath, "Skins", "test.bytes");
+        File.Copy(Path.Combine(Host.ResourcesPath, "Skins", "skin.bytes"), test, true);
+        using (ZipArchive zip = ZipFile.Open(test, ZipArchiveMode.Update))
+        {
+            ZipArchiveEntry xml = zip.GetEntry("skin.xml");
+            string text;
+            using (StreamReader reader = new StreamReader(xml.Open()))
+            {
+                text = reader.ReadToEnd();
+            }
+            xml.Delete();
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("skin.xml").Open()))
+            {
+                writer.Write(text.Replace("</vars>", "<var ID=\"COLLISION_OFFSET\">0.5</var></vars>"));
+            }
+            zip.CreateEntry("extra/");
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry("extra/LICENSE").Open()))
+            {
+                writer.Write("Blank placeholders.");
+            }
+        }
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            SkinManager.GetInstance().LoadSkin("Skins/test");
+            Assert.True(SkinManager.HasTexture("extra/LICENSE"));
+            Assert.False(SkinManager.HasTexture("extra/"));
+            Assert.True(SkinManager.HasTexture("btn_jump"));
+
+            Play.Run("go GameScreen", "frames 2");
+            float template = Object.FindObjectOfType<RollingBackground>().TemplateBackground.GetComponent<BoxCollider2D>().center.x;
+            Assert.All(Host.Objects.Where(g => g.name == "Floor(Clone)" && g.GetComponent<BoxCollider2D>().enabled), g => Assert.Equal(template + 0.5f, g.GetComponent<BoxCollider2D>().center.x, 3));
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            SkinManager.GetInstance().LoadSkin("Skins/skin");
+            File.Delete(test);
+        }
     }
 }

@@ -112,4 +112,63 @@ public class RunTests
         Assert.True(MainLogic.CurrentHeight > height);
         Assert.Empty(Host.Errors);
     }
+
+    // A block of that type whose shape is the first of the level's, added to the level 10 units
+    // ahead of the run.
+    static LevelElement Block(LevelElement.ElementType type)
+    {
+        LevelElement block = new GameObject("Block").AddComponent<LevelElement>();
+        block.Type = type;
+        block.ShapeTemplate = Object.FindObjectOfType<Level>().ShapeTemplates[0];
+        block.Height = MainLogic.CurrentHeight + 10f;
+        Level.Elements.Add(block);
+        return block;
+    }
+
+    [Fact]
+    public void AMovingBlockSwingsAcrossItsRangeAndAPivotScrollsWithTheLevelInSlowMotion()
+    {
+        Play.Start();
+        PlayerPrefs.SetString("DEBUG_GodMode", "true");
+        Play.Run("go GameScreen", "frames 5");
+        // From Params[0] = 1 to Params[1] = -1, 10 frames a leg at a time scale of 1.
+        LevelElement moving = Block(LevelElement.ElementType.MovingBlock);
+        moving.Params = new Vector2(1f, -1f);
+        moving.Speed = 0.2f;
+        // Radius 0: the pivot block stands on its pivot.
+        LevelElement pivot = Block(LevelElement.ElementType.PivotRotatingBlock);
+        LevelElement still = Block(LevelElement.ElementType.StaticBlock);
+        MainLogic.TargetTimeScale = 0.5f;
+        Play.Run("frames 1");
+        Assert.True(Time.timeScale < 0.95f);
+
+        float x = moving.transform.position.x, least = x, most = x;
+        float pivotY = pivot.transform.position.y, stillY = still.transform.position.y;
+        for (int i = 0; i < 60; i++)
+        {
+            Play.Run("frames 1");
+            Assert.InRange(moving.transform.position.x - x, -0.25f, 0.25f);
+            x = moving.transform.position.x;
+            least = System.Math.Min(least, x);
+            most = System.Math.Max(most, x);
+        }
+        Assert.InRange(least, -1.01f, -0.9f);
+        Assert.InRange(most, 0.9f, 1.01f);
+        Assert.Equal(still.transform.position.y - stillY, pivot.transform.position.y - pivotY, 3);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheRulerGivesBackTheMeterItWasSetEvenWithItsTextsCleared()
+    {
+        Play.Start();
+        MainLogic.ChallengeData = ChallengeManager.GetInstance().GetChallenges()[0];
+        Play.Run("go GameScreen");
+        RullerElement ruler = Object.FindObjectOfType<RullerElement>();
+        Assert.Equal(0, ruler.GetMeter());
+        ruler.SetMeter(-2);
+        Assert.Equal(-2, ruler.GetMeter());
+        Assert.Equal("-", ruler.Meter1.text);
+        Assert.Empty(Host.Errors);
+    }
 }
