@@ -28,7 +28,7 @@ public class ChallengeCarouselItem : CarouselItem
     private bool m_bDescriptionSelect = true;
     private Challenge m_challengeData;
 
-    private float m_nAlpha = 1f;
+    private float m_fAlpha = 1f;
     private int m_nCounter = s_nPauseDuration;
     private static int s_nPauseDuration = 100;
 

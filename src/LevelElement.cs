@@ -71,13 +71,13 @@ public class LevelElement : MonoBehaviour {
 
 	// Script Specific Variables
 	private float m_fInc = 1.0f;
-	private float m_nCoinScaleFactor = 0.5f; 
+	private float m_fCoinScaleFactor = 0.5f; 
 	private bool m_bInitialized = false;
 	private bool m_bChangeDirection = true;
-	private float m_nTimer = 0.0f;
-	private float m_nInitialPosition = 0.0f;
-	private float m_nDeltaPosition = 0.0f;
-	private float m_nDuration = 0.0f;
+	private float m_fTimer = 0.0f;
+	private float m_fInitialPosition = 0.0f;
+	private float m_fDeltaPosition = 0.0f;
+	private float m_fDuration = 0.0f;
 	
 	/// <summary>
 	/// The type of the animation m_.
@@ -260,7 +260,7 @@ public class LevelElement : MonoBehaviour {
 				// Params is forced to that range whatever the data held.
 				Params[0] = 0.0f;
 				Params[1] = 1.0f;
-				// Warning leaves m_nDuration at zero, so the first Update restarts the cycle at
+				// Warning leaves m_fDuration at zero, so the first Update restarts the cycle at
 				// once and only then uses the full Duration.
 				goto case ElementType.StaticBlock;
 			}
@@ -280,14 +280,14 @@ public class LevelElement : MonoBehaviour {
 				// The first leg ends at Params[1], so the first restart in Update begins there.
 				m_bChangeDirection = false;
 				
-				m_nTimer = 0.0f;
-				m_nInitialPosition = posX;
-				m_nDeltaPosition = Params[1] - posX;
+				m_fTimer = 0.0f;
+				m_fInitialPosition = posX;
+				m_fDeltaPosition = Params[1] - posX;
 				// The first leg covers only the rest of the range, so its duration is scaled to
 				// match: Duration 50 with half the range left gives 25. Equal Params divide by
 				// zero here.
-				m_nDuration =
-					Mathf.Abs(Duration * (m_nDeltaPosition / (Params[1] - Params[0])));
+				m_fDuration =
+					Mathf.Abs(Duration * (m_fDeltaPosition / (Params[1] - Params[0])));
 				goto case ElementType.StaticBlock;
 			}
 					
@@ -507,54 +507,54 @@ public class LevelElement : MonoBehaviour {
 				// stepping 2% of the height each frame.
 				if(m_renderer.transform.localScale.x < 
 						0.5f * m_renderer.transform.localScale.y) {
-					m_nCoinScaleFactor = 0.02f * m_renderer.transform.localScale.y;
+					m_fCoinScaleFactor = 0.02f * m_renderer.transform.localScale.y;
 				}
 				
 				if(m_renderer.transform.localScale.x > 
 						0.9f * m_renderer.transform.localScale.y) {
-					m_nCoinScaleFactor = -0.02f * m_renderer.transform.localScale.y;
+					m_fCoinScaleFactor = -0.02f * m_renderer.transform.localScale.y;
 				}
 				
 				m_renderer.transform.localScale =
 						new Vector3(m_renderer.transform.localScale.x
-								+ m_nCoinScaleFactor,
+								+ m_fCoinScaleFactor,
 								m_renderer.transform.localScale.y
-								- m_nCoinScaleFactor,
+								- m_fCoinScaleFactor,
 								m_renderer.transform.localScale.z);
 				               
 				// The x shift follows the width change so the coin stays roughly in place while it
 				// pulses.
 				m_renderer.transform.position =
 						new Vector3(m_renderer.transform.position.x
-								+ 3.0f * m_nCoinScaleFactor,
+								+ 3.0f * m_fCoinScaleFactor,
 								m_renderer.transform.position.y,
 								m_renderer.transform.position.z);
 				break;
 			}
 			
 			case ElementType.MovingBlock: {
-				m_nTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
+				m_fTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
 				
 				// When a leg ends, the block goes back the other way over the full range and for
 				// the full Duration.
-				if(m_nTimer >= m_nDuration) {	
-					m_nTimer = 0.0f;
+				if(m_fTimer >= m_fDuration) {	
+					m_fTimer = 0.0f;
 					
-					m_nInitialPosition =
+					m_fInitialPosition =
 							m_bChangeDirection ? Params[0] : Params[1];
 					
-					m_nDeltaPosition =
+					m_fDeltaPosition =
 							m_bChangeDirection ? (Params[1] - Params[0]) : (Params[0] - Params[1]);
 					
-					m_nDuration = this.Duration;
+					m_fDuration = this.Duration;
 					
 					m_bChangeDirection = !m_bChangeDirection;
 				}
 				
 				transform.position =
-						new Vector3(AnimationManager.Tween(m_nTimer,
-								m_nInitialPosition, m_nDeltaPosition,
-								m_nDuration, m_AnimationType),
+						new Vector3(AnimationManager.Tween(m_fTimer,
+								m_fInitialPosition, m_fDeltaPosition,
+								m_fDuration, m_AnimationType),
 								transform.position.y,
 						        transform.position.z);
 
@@ -579,13 +579,13 @@ public class LevelElement : MonoBehaviour {
 				// The pivot scrolls with the level, scaled by time like the other elements; the
 				// orbit's x is taken from Position and not from the pivot.
 				m_PivotPosition = m_PivotPosition + RollingBackground.Speed * Time.timeScale;
-				m_nTimer += (ClockWise ? 1 : -1) * Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
+				m_fTimer += (ClockWise ? 1 : -1) * Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
 				transform.position =
 						new Vector3(Position 
-						            + Radius * Mathf.Sin(Speed * m_nTimer
+						            + Radius * Mathf.Sin(Speed * m_fTimer
 								+ Period * (float) (Math.PI / 180.0f)),
 				            m_PivotPosition.y
-				            	+ Radius * Mathf.Cos(Speed * m_nTimer
+				            	+ Radius * Mathf.Cos(Speed * m_fTimer
 								+ Period  * (float) (Math.PI / 180.0f)),
 			            transform.position.z);
 				
@@ -593,19 +593,19 @@ public class LevelElement : MonoBehaviour {
 			}
 
 			case ElementType.Warning: {
-				m_nTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
+				m_fTimer += Mathf.Clamp01(Time.smoothDeltaTime * 60.0f);
 
-				if(m_nTimer >= m_nDuration) {
-					m_nTimer = 0.0f;
+				if(m_fTimer >= m_fDuration) {
+					m_fTimer = 0.0f;
 
-					m_nInitialPosition = 
+					m_fInitialPosition = 
 							m_bChangeDirection ? Params[0] : Params[1];
 
-					m_nDeltaPosition =
+					m_fDeltaPosition =
 							m_bChangeDirection ? Params[1] - Params[0]
 							                   : Params[0] - Params[1];
 
-					m_nDuration = Duration;
+					m_fDuration = Duration;
 					m_bChangeDirection = !m_bChangeDirection;
 				}
 
@@ -617,8 +617,8 @@ public class LevelElement : MonoBehaviour {
 						new Color(renderColor.r,
 						          renderColor.g,
 				                  renderColor.b,
-				                  AnimationManager.Tween(m_nTimer,
-										m_nInitialPosition, m_nDeltaPosition, m_nDuration,
+				                  AnimationManager.Tween(m_fTimer,
+										m_fInitialPosition, m_fDeltaPosition, m_fDuration,
 										m_AnimationType));
 				break;
 			}

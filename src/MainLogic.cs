@@ -68,7 +68,7 @@ public class MainLogic : MonoBehaviour {
     private float m_fBouncingAlpha = 0.0f;
     private float m_fTargetAlpha = 0.0f;
     
-    private float m_nOldScore = 0.0f;
+    private float m_fOldScore = 0.0f;
     
     private float m_fScoreScale =  SCORE_SCALE_MIN;
     private float m_fScoreInc = 0.02f;
@@ -76,7 +76,7 @@ public class MainLogic : MonoBehaviour {
     private static float SCORE_SCALE_MAX = 0.4f;
     
     
-    private bool m_nAnimateScore = false;
+    private bool m_bAnimateScore = false;
     
     /// <summary>
     /// Initializes this instance.
@@ -156,22 +156,22 @@ public class MainLogic : MonoBehaviour {
         
         // Render left right keys to the screen
         // Rendering for arrow keys
-        float nButtonSide =
+        float fButtonSide =
                 Screen.width * 0.16f;
-        float nButtonOffset =
+        float fButtonOffset =
                 Screen.width * 0.01f;
         
         m_leftButtonRect =
-                new Rect(nButtonOffset,
-                         Screen.height - nButtonOffset - nButtonSide,
-                         nButtonSide,
-                         nButtonSide);
+                new Rect(fButtonOffset,
+                         Screen.height - fButtonOffset - fButtonSide,
+                         fButtonSide,
+                         fButtonSide);
         
         m_rightButtonRect =
-                new Rect(Screen.width - nButtonOffset - nButtonSide,
-                         Screen.height - nButtonOffset - nButtonSide,
-                         nButtonSide,
-                         nButtonSide);
+                new Rect(Screen.width - fButtonOffset - fButtonSide,
+                         Screen.height - fButtonOffset - fButtonSide,
+                         fButtonSide,
+                         fButtonSide);
         
         m_leftSprite = SkinManager.GetTexture("btn_jump");
         m_rightSprite = SkinManager.GetTexture("btn_attack");
@@ -329,12 +329,12 @@ public class MainLogic : MonoBehaviour {
             return;
         }
         
-        float nDifference = 
+        float fDifference = 
                 MainLogic.TargetTimeScale - Time.timeScale;
             
         // The time scale eases a fifth of the way toward its target each frame.
         Time.timeScale +=
-                    nDifference / 5.0f;
+                    fDifference / 5.0f;
         
         // While blocked, scrolling, height and score stop too, not only input.
         if(BlockInputDuration > 0) {
@@ -376,15 +376,15 @@ public class MainLogic : MonoBehaviour {
     }
     
     private void UpdateScore() {
-        if(Score != m_nOldScore) {
+        if(Score != m_fOldScore) {
             ScoreText.text = 
                 ScoreTextShadow.text = string.Empty + Score;
             
-            m_nOldScore = Score;
-            m_nAnimateScore = true;
+            m_fOldScore = Score;
+            m_bAnimateScore = true;
         }
 
-        if(m_nAnimateScore) {
+        if(m_bAnimateScore) {
             m_fScoreScale += m_fScoreInc;
 
             if(m_fScoreScale > SCORE_SCALE_MAX) {
@@ -393,7 +393,7 @@ public class MainLogic : MonoBehaviour {
 
             if(m_fScoreScale < SCORE_SCALE_MIN) {
                 m_fScoreInc = -m_fScoreInc;
-                m_nAnimateScore = false;
+                m_bAnimateScore = false;
             }
         }
 
@@ -439,10 +439,10 @@ public class MainLogic : MonoBehaviour {
 	/// Updates the key.
 	/// </summary>
 	public void UpdateKey() {
-        float nDifference = m_fTargetAlpha - m_fKeyAlpha;
+        float fDifference = m_fTargetAlpha - m_fKeyAlpha;
         // Alpha eases a tenth of the way toward its target. The targets 1.1 and -0.1 overshoot so
         // the key fully shows and fully hides.
-        m_fKeyAlpha += nDifference / 10.0f;
+        m_fKeyAlpha += fDifference / 10.0f;
         
         m_fBouncingAlpha =
                 Mathf.PingPong(Time.realtimeSinceStartup,

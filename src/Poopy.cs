@@ -91,10 +91,10 @@ public class Poopy : MonoBehaviour
     private float m_fLastJumpPosition = 0f;
 
     // Custom animations speeds
-    private float s_fAnimationMultiplier = 1f;
-    private float s_fJumpAnimationMultiplier = 1f;
-    private float s_fDieAnimationMultiplier = 1f;
-    private float s_fSlashAnimationMultiplier = 1f;
+    private float m_fAnimationMultiplier = 1f;
+    private float m_fJumpAnimationMultiplier = 1f;
+    private float m_fDieAnimationMultiplier = 1f;
+    private float m_fSlashAnimationMultiplier = 1f;
 
     // Slash sword
     private float m_fSlashTimer = SLASH_DURATION;
@@ -104,7 +104,7 @@ public class Poopy : MonoBehaviour
     /// Sign of the slash animation direction: +1 plays forward, -1 plays the frames back down once
     /// the hold on the last frame runs out.
     /// </summary>
-    private float m_nSlashMultiplier = 1f;
+    private float m_fSlashMultiplier = 1f;
 
     public void Awake()
     {
@@ -116,22 +116,22 @@ public class Poopy : MonoBehaviour
         }
         if (SkinManager.HasVar("ANIMATION_SPEED"))
         {
-            s_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+            m_fAnimationMultiplier = float.Parse(SkinManager.GetVar("ANIMATION_SPEED"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("DIE_ANIMATION_SPEED"))
         {
             string value = SkinManager.GetVar("DIE_ANIMATION_SPEED");
-            s_fDieAnimationMultiplier = float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+            m_fDieAnimationMultiplier = float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("JUMP_ANIMATION_SPEED"))
         {
             string value = SkinManager.GetVar("JUMP_ANIMATION_SPEED");
-            s_fJumpAnimationMultiplier = float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+            m_fJumpAnimationMultiplier = float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("SLASH_ANIMATION_SPEED"))
         {
             string value = SkinManager.GetVar("SLASH_ANIMATION_SPEED");
-            s_fSlashAnimationMultiplier = float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+            m_fSlashAnimationMultiplier = float.Parse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
         if (SkinManager.HasVar("COIN_VALUE"))
         {
@@ -188,7 +188,7 @@ public class Poopy : MonoBehaviour
     {
         if (m_bSlashing)
         {
-            m_fSpriteIndex += m_nSlashMultiplier * speed * s_fSlashAnimationMultiplier;
+            m_fSpriteIndex += m_fSlashMultiplier * speed * m_fSlashAnimationMultiplier;
             if (m_fSpriteIndex >= 0 && m_fSpriteIndex < SlashAnimation.Length)
             {
                 if ((int)m_fSpriteIndex != m_nCurrentSpriteIndex)
@@ -209,7 +209,7 @@ public class Poopy : MonoBehaviour
                 PoopySprite.sprite = SlashAnimation[m_nCurrentSpriteIndex];
                 if (m_fSlashHoldTimer < 0)
                 {
-                    m_nSlashMultiplier = -1f;
+                    m_fSlashMultiplier = -1f;
                 }
             }
             else if (m_fSpriteIndex < 0)
@@ -222,7 +222,7 @@ public class Poopy : MonoBehaviour
         }
         else if (m_bJumping)
         {
-            m_fSpriteIndex += speed * s_fJumpAnimationMultiplier;
+            m_fSpriteIndex += speed * m_fJumpAnimationMultiplier;
             if (m_fSpriteIndex < JumpAnimation.Length)
             {
                 if ((int)m_fSpriteIndex != m_nCurrentSpriteIndex)
@@ -247,7 +247,7 @@ public class Poopy : MonoBehaviour
                 SoundManager.GetInstance().PlaySound("scroll", false);
                 m_fStepIndex = 0f;
             }
-            m_fSpriteIndex += speed * s_fAnimationMultiplier;
+            m_fSpriteIndex += speed * m_fAnimationMultiplier;
             if (m_fSpriteIndex >= MoveAnimation.Length)
             {
                 m_fSpriteIndex = 0;
@@ -318,11 +318,11 @@ public class Poopy : MonoBehaviour
             {
                 // The die timer and frame index both step by the skin die speed each frame; the
                 // timer is zeroed early once the last frame is reached.
-                m_fDieTimer -= s_fDieAnimationMultiplier;
+                m_fDieTimer -= m_fDieAnimationMultiplier;
                 DeadPoopySprite.sprite = DeadAnimation[(int)m_fDieSpriteIndex];
                 if ((int)m_fDieSpriteIndex < DeadAnimation.Length - 1)
                 {
-                    m_fDieSpriteIndex += s_fDieAnimationMultiplier;
+                    m_fDieSpriteIndex += m_fDieAnimationMultiplier;
                 }
                 else
                 {
@@ -670,7 +670,7 @@ public class Poopy : MonoBehaviour
         if (slashing && !m_bSlashing)
         {
             m_bSlashing = true;
-            m_nSlashMultiplier = 1f;
+            m_fSlashMultiplier = 1f;
             m_fSpriteIndex = 0;
             m_nCurrentSpriteIndex = 0;
             // Toggling kinematic clears the current velocity, so the slash impulse of 5 starts

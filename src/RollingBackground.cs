@@ -11,10 +11,10 @@ public class RollingBackground : MonoBehaviour
 	private List<GameObject> m_arrFloors = null;
 	private List<GameObject> m_arrBackgrounds = null;
 	private int m_nFloorSpawnCount = 0;
-	private float m_nRullerWidth = 0.15f;
+	private float m_fRullerWidth = 0.15f;
 	private Poopy m_PoopyScript = null;
 	private bool m_bScriptInitialized = false;
-	private float s_fSpeedOffset = 0f;
+	private float m_fSpeedOffset = 0f;
 	private float m_fCollisionOffset = 0f;
 	
 	public static Vector3 Speed = new Vector3(0,0.01f,0);
@@ -219,7 +219,7 @@ public class RollingBackground : MonoBehaviour
 
 		if(m_PoopyScript == null)return;
 		// The skin's constant-animation offset keeps the ball animating even when Speed.y is zero.
-		m_PoopyScript.Animate(s_fSpeedOffset + Speed.y);
+		m_PoopyScript.Animate(m_fSpeedOffset + Speed.y);
 	}
 	
 	private void MoveBackground(bool move)
@@ -249,7 +249,7 @@ public class RollingBackground : MonoBehaviour
 		// read; it is only called once a skin is loaded.
 		if(bool.Parse(SkinManager.GetVar("CONSTANT_ANIMATION")))
 		{
-			s_fSpeedOffset = 0.1f;
+			m_fSpeedOffset = 0.1f;
 		}
 
 		Floors = SkinManager.GetAllSprites("background").ToArray();

@@ -45,7 +45,7 @@ public class ScreenManager : MonoBehaviour
     /// Counts down in frame units (Time.smoothDeltaTime * 60, clamped to at most 1 per frame), so
     /// the first toggle comes after a tenth of OVERLAY_DELAY and later ones after the full delay.
     /// </summary>
-    private static float m_fOverlayCounter = (ConstantManager.OVERLAY_DELAY / 10f); //initial overlay show
+    private static float s_fOverlayCounter = (ConstantManager.OVERLAY_DELAY / 10f); //initial overlay show
     static float s_fBottomMargin = ConstantManager.SCREEN_BOTTOM_MARGIN;
 
     // the level that is being loaded
@@ -304,15 +304,15 @@ public class ScreenManager : MonoBehaviour
         {
             // Counter runs in frame units: one step per frame at 60 fps, capped at 1 so a long
             // frame cannot skip the delay.
-            m_fOverlayCounter -= Mathf.Clamp01(Time.smoothDeltaTime * 60);
-            if (m_fOverlayCounter < 0f)
+            s_fOverlayCounter -= Mathf.Clamp01(Time.smoothDeltaTime * 60);
+            if (s_fOverlayCounter < 0f)
             {
                 if (MarketingManager.GetInstance().IsOverlayShowing())
                     MarketingManager.GetInstance().HideOverlay();
                 else
                     MarketingManager.GetInstance().ShowOverlay();
 
-                m_fOverlayCounter = ConstantManager.OVERLAY_DELAY;
+                s_fOverlayCounter = ConstantManager.OVERLAY_DELAY;
             }
         }
 

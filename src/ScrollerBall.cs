@@ -24,7 +24,7 @@ public class ScrollerBall : MonoBehaviour
 	private bool m_bInvincible = false;
 	private float m_fInvincibleCounter = 0;
 	private float m_fInvincibleMeter = 0;
-	private float m_bHeight = 0;
+	private float m_fHeight = 0;
 	
 	private bool m_bFalling = false;
 	private bool m_bLanding = false;
@@ -64,7 +64,7 @@ public class ScrollerBall : MonoBehaviour
 	{
 		Message.GetComponent<TextMesh>().text = string.Empty;
 		HideMessage();
-		m_bHeight = transform.position.y;
+		m_fHeight = transform.position.y;
 
 		if(MainLogic.ShowSaveMe)
 		{
@@ -183,7 +183,7 @@ public class ScrollerBall : MonoBehaviour
 			Center.color = new Color(1f, 1f, 1f, 1f);
 		}
 		
-		transform.position = new Vector3(0,m_bHeight, transform.position.z);
+		transform.position = new Vector3(0,m_fHeight, transform.position.z);
 		transform.rotation = Quaternion.identity;
 	}
 
