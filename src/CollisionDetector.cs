@@ -42,15 +42,15 @@ public class CollisionDetector : MonoBehaviour
     public void OnTriggerExit2D(Collider2D other)
     {
 		bool isCoin = false;
-		GameObject collider = null;
+		GameObject parent = null;
 		if (other.transform.parent != null)
 		{
-        	collider = other.transform.parent.gameObject;
+        	parent = other.transform.parent.gameObject;
 		}
 
-        if (collider != null)
+        if (parent != null)
         {
-			LevelElement levelElement = collider.gameObject.GetComponent<LevelElement>();
+			LevelElement levelElement = parent.GetComponent<LevelElement>();
 			if (levelElement != null && levelElement.Type == LevelElement.ElementType.Coin)
 			{
 				isCoin = true;
@@ -71,15 +71,15 @@ public class CollisionDetector : MonoBehaviour
     {
         m_bEntering = true;
 		bool isCoin = false;
-		GameObject collider = null;
+		GameObject parent = null;
 		if (other.transform.parent != null)
 		{
-			collider = other.transform.parent.gameObject;
+			parent = other.transform.parent.gameObject;
 		}
         
-        if (collider != null)
+        if (parent != null)
         {
-			LevelElement levelElement = collider.gameObject.GetComponent<LevelElement>();
+			LevelElement levelElement = parent.GetComponent<LevelElement>();
 			if (levelElement != null && levelElement.Type == LevelElement.ElementType.Coin)
 			{
 				isCoin = true;

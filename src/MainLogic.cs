@@ -220,7 +220,7 @@ public class MainLogic : MonoBehaviour {
 
         UserManager.DistanceToAdd = UserManager.LastDistance > 0;
         
-        string gameFileName = "AllTextsScreen";
+        string allTextsScreen = "AllTextsScreen";
 
         SaveScore();
 
@@ -232,8 +232,8 @@ public class MainLogic : MonoBehaviour {
         ScreenManager.GetInstance()
             .Go(
                 ScreenManager.GetInstance().GetScreenName()
-                     == gameFileName
-                     ? gameFileName
+                     == allTextsScreen
+                     ? allTextsScreen
                      : "EndGameScreen");
     }
 

@@ -132,12 +132,12 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 		m_vungle = vungle.CallStatic<AndroidJavaObject>("instance");
 		m_vungle.Call("init", SkinManager.GetVar("VungleId") ?? "YOUR_VUNGLE_APP_ID");
 
-		AndroidJavaClass jc1 = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo1 = jc1.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		// The Facebook interstitial is created and loaded on the Android UI thread.
 		// m_facebookObject stays null until that runnable has run.
-		jo1.Call("runOnUiThread", new AndroidJavaRunnable(() => {
-			m_facebookObject = new AndroidJavaObject("com.facebook.ads.InterstitialAd", jo1, SkinManager.GetVar("FacebookadId") ?? "YOUR_FACEBOOK_PLACEMENT_ID");
+		activity.Call("runOnUiThread", new AndroidJavaRunnable(() => {
+			m_facebookObject = new AndroidJavaObject("com.facebook.ads.InterstitialAd", activity, SkinManager.GetVar("FacebookadId") ?? "YOUR_FACEBOOK_PLACEMENT_ID");
 			m_facebookObject.Call ("loadAd");
 		}));
 
@@ -156,11 +156,11 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 			string pri_key = SkinManager.GetVar("9AppPrivate");
 			string pub_key = SkinManager.GetVar("9AppPublic");
 
-			Dictionary<string, string> val1 = new Dictionary<string, string>();
-			val1[SDKUnityProtocolKeys.APP_ID] = app_id;
-			val1[SDKUnityProtocolKeys.PRI_KEY] = pri_key;
-			val1[SDKUnityProtocolKeys.PUB_KEY] = pub_key;
-			string strJson = Json.Serialize(val1);
+			Dictionary<string, string> sdkKeys = new Dictionary<string, string>();
+			sdkKeys[SDKUnityProtocolKeys.APP_ID] = app_id;
+			sdkKeys[SDKUnityProtocolKeys.PRI_KEY] = pri_key;
+			sdkKeys[SDKUnityProtocolKeys.PUB_KEY] = pub_key;
+			string strJson = Json.Serialize(sdkKeys);
 			SDKUnityCore.init(strJson);
 		}
 		else
@@ -177,23 +177,23 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 			{ ShowAdbuddizInterstitial, MarketingAdType.Adbuddiz }, 
 			{ ShowMobilecoreInterstitial, MarketingAdType.Mobilecore }, 
 			{ ShowVungleInterstitial, MarketingAdType.Vungle }, 
-			{ ShowInmobInterstitial, MarketingAdType.Inmobi }, 
+			{ ShowInmobiInterstitial, MarketingAdType.Inmobi }, 
 			{ ShowFacebookInterstitial, MarketingAdType.Facebook}
 		}; 
 
 		// AdInterstitialPriority overrides the constant. Its value is a MarketingAdType number,
 		// for example 3 puts Vungle first.
-		int mandatory = ConstantManager.AD_TYPE; 
+		int priority = ConstantManager.AD_TYPE; 
 		if(SkinManager.GetVar("AdInterstitialPriority") != null)
 		{
-			mandatory = int.Parse(SkinManager.GetVar("AdInterstitialPriority"));
+			priority = int.Parse(SkinManager.GetVar("AdInterstitialPriority"));
 		}
 
 		if(SkinManager.GetVar("Market") == "9APPS")
 		{
 			m_arrInterstitials = new List<InterstitialCallback>()
 			{
-				ShowInmobInterstitial,
+				ShowInmobiInterstitial,
 				ShowAdbuddizInterstitial,
 				ShowAdbuddizInterstitial,
 				ShowMobilecoreInterstitial,
@@ -201,61 +201,61 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 		}
 		else
 		{
-			if(mandatory == (int)MarketingAdType.Admob)
+			if(priority == (int)MarketingAdType.Admob)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
 					ShowAdmobInterstitial,
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdbuddizInterstitial,
 					ShowVungleInterstitial,
 					ShowMobilecoreInterstitial,
 				};
 			}
-			else if(mandatory == (int)MarketingAdType.Adbuddiz)
+			else if(priority == (int)MarketingAdType.Adbuddiz)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
 					ShowAdbuddizInterstitial,
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdmobInterstitial,
 					ShowVungleInterstitial,
 					ShowMobilecoreInterstitial,
 				};
 			}
-			else if(mandatory == (int)MarketingAdType.Mobilecore)
+			else if(priority == (int)MarketingAdType.Mobilecore)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
 					ShowMobilecoreInterstitial,
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdmobInterstitial,
 					ShowVungleInterstitial,
 					ShowAdbuddizInterstitial,
 				};
 			}
-			else if(mandatory == (int)MarketingAdType.Vungle)
+			else if(priority == (int)MarketingAdType.Vungle)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
 					ShowVungleInterstitial,
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdmobInterstitial,
 					ShowMobilecoreInterstitial,
 					ShowAdbuddizInterstitial
 				};
 			}
-			else if(mandatory == (int)MarketingAdType.Inmobi)
+			else if(priority == (int)MarketingAdType.Inmobi)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdmobInterstitial,
 					ShowAdbuddizInterstitial,
 					ShowMobilecoreInterstitial
 				};
 			}
-			else if(mandatory == (int)MarketingAdType.Facebook)
+			else if(priority == (int)MarketingAdType.Facebook)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
@@ -270,7 +270,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
 					ShowAdmobInterstitial,
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdbuddizInterstitial,
 					ShowVungleInterstitial,
 					ShowMobilecoreInterstitial
@@ -282,28 +282,28 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 		// leaves only that network; any other number restores the default order.
 		if(SkinManager.HasVar("AdInterstitialMandatory"))
 		{
-			int variation = int.Parse(SkinManager.GetVar("AdInterstitialMandatory"));
-			if(variation == (int)MarketingAdType.Admob)
+			int mandatory = int.Parse(SkinManager.GetVar("AdInterstitialMandatory"));
+			if(mandatory == (int)MarketingAdType.Admob)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>() { ShowAdmobInterstitial };
 			}
-			else if(variation == (int)MarketingAdType.Adbuddiz)
+			else if(mandatory == (int)MarketingAdType.Adbuddiz)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>() { ShowAdbuddizInterstitial };
 			}
-			else if(variation == (int)MarketingAdType.Mobilecore)
+			else if(mandatory == (int)MarketingAdType.Mobilecore)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>() { ShowMobilecoreInterstitial };
 			}
-			else if(variation == (int)MarketingAdType.Vungle)
+			else if(mandatory == (int)MarketingAdType.Vungle)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>() { ShowVungleInterstitial };
 			}
-			else if(variation == (int)MarketingAdType.Inmobi)
+			else if(mandatory == (int)MarketingAdType.Inmobi)
 			{
-				m_arrInterstitials = new List<InterstitialCallback>() { ShowInmobInterstitial };
+				m_arrInterstitials = new List<InterstitialCallback>() { ShowInmobiInterstitial };
 			}
-			else if(variation == (int)MarketingAdType.Facebook)
+			else if(mandatory == (int)MarketingAdType.Facebook)
 			{
 				m_arrInterstitials = new List<InterstitialCallback>() { ShowFacebookInterstitial };
 			}
@@ -312,7 +312,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 				m_arrInterstitials = new List<InterstitialCallback>()
 				{
 					ShowAdmobInterstitial, 
-					ShowInmobInterstitial,
+					ShowInmobiInterstitial,
 					ShowAdbuddizInterstitial,
 					ShowVungleInterstitial,
 					ShowMobilecoreInterstitial
@@ -455,14 +455,14 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 		}
 
 		m_bFacebookLoading = true; 
-		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		jo.Call("runOnUiThread", new AndroidJavaRunnable(() => {
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		activity.Call("runOnUiThread", new AndroidJavaRunnable(() => {
 			m_facebookObject.Call("loadAd");
 		}));
 	}
 
-	private bool ShowInmobInterstitial()
+	private bool ShowInmobiInterstitial()
 	{
 		if(InMobiAndroid.getInterstitialState().ToLower() == "ready")
 		{
@@ -567,7 +567,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 
 	public void OnLevelWasLoaded(int level)
 	{
-		string name = Application.loadedLevelName; 
+		string levelName = Application.loadedLevelName; 
 		if(!m_bInitialized)
 		{
 			return; 
@@ -582,12 +582,12 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 
 		// ExcludeList is checked first. A non-empty IncludeList then limits prompts to the scenes
 		// it names.
-		if(ExcludeList != null && ExcludeList.Length > 0 && ExcludeList.Contains(name))
+		if(ExcludeList != null && ExcludeList.Length > 0 && ExcludeList.Contains(levelName))
 		{
 			return; 
 		}
 
-		if(IncludeList != null && IncludeList.Length > 0 && !IncludeList.Contains(name))
+		if(IncludeList != null && IncludeList.Length > 0 && !IncludeList.Contains(levelName))
 		{
 			return;
 		}

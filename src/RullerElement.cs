@@ -62,8 +62,8 @@ public class RullerElement : MonoBehaviour
 		else if(Meter1.transform.position.y < 2.5)
 		{
 			// Between y=1 and 2.5 alpha rises from 0.4 to 0.8, and scale rises from 0.08 to 0.149.
-			float soberAlpha = (Meter1.transform.position.y -1f)/1.5f;
-			float alpha = Mathf.Clamp(0.4f + soberAlpha, 0.4f, 0.8f);
+			float alphaRise = (Meter1.transform.position.y -1f)/1.5f;
+			float alpha = Mathf.Clamp(0.4f + alphaRise, 0.4f, 0.8f);
 			Meter1.color = m_bWhiteElements ? new Color(1f,1f,1f,alpha) : new Color(0f, 0f, 0f, alpha);
 
 			if(!m_bWhiteElements)
@@ -105,8 +105,8 @@ public class RullerElement : MonoBehaviour
 		}
 		else if(Meter2.transform.position.y < 2.5)
 		{
-			float soberAlpha = (Meter2.transform.position.y -1f)/1.5f;
-			float alpha = Mathf.Clamp(0.4f + soberAlpha, 0.4f, 0.8f);
+			float alphaRise = (Meter2.transform.position.y -1f)/1.5f;
+			float alpha = Mathf.Clamp(0.4f + alphaRise, 0.4f, 0.8f);
 			Meter2.color = m_bWhiteElements ? new Color(1f,1f,1f,alpha) : new Color(0f, 0f, 0f, alpha);
 			
 			if(!m_bWhiteElements)

@@ -464,11 +464,11 @@ public class ScreenManager : MonoBehaviour
         m_nFadeTimer--;
         if (Background != null)
         {
-            var _sr = Background.GetComponent<SpriteRenderer>();
-            if (_sr != null)
+            var sr = Background.GetComponent<SpriteRenderer>();
+            if (sr != null)
             {
                 // Once the counter reaches zero, the colour snaps to fully opaque white.
-                _sr.color = (m_nFadeTimer <= 0 ? Color.white : new Color(1f, 1f, 1f, (1f - ((float)m_nFadeTimer / 20f))));
+                sr.color = (m_nFadeTimer <= 0 ? Color.white : new Color(1f, 1f, 1f, (1f - ((float)m_nFadeTimer / 20f))));
             }
         }
     }

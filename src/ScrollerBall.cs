@@ -46,7 +46,7 @@ public class ScrollerBall : MonoBehaviour
 	/// The form is JUMP_UNIT·sin(2·40°), roughly 1477, the range factor of a projectile thrown at
 	/// 40 degrees.
 	/// </summary>
-	private static float s_fJumpAngle = JUMP_UNIT * Mathf.Sin(2f * JUMP_ANGLE * Mathf.Deg2Rad);
+	private static float s_fJumpRange = JUMP_UNIT * Mathf.Sin(2f * JUMP_ANGLE * Mathf.Deg2Rad);
 	#endregion
 
 	#region Constants
@@ -221,24 +221,24 @@ public class ScrollerBall : MonoBehaviour
 	{
 		if(m_bInvincible || other.gameObject == null) return;
 		
-		GameObject levelElement = other.transform.parent.gameObject;
-		if( levelElement != null)
+		GameObject parent = other.transform.parent.gameObject;
+		if( parent != null)
 		{
-			LevelElement level = levelElement.gameObject.GetComponent<LevelElement>();
-			if(level != null && level.Type == LevelElement.ElementType.StaticKicker)
+			LevelElement element = parent.GetComponent<LevelElement>();
+			if(element != null && element.Type == LevelElement.ElementType.StaticKicker)
 			{
 				// Each kicker can launch the ball only once, because it is remembered in
 				// m_arrKickers.
-				if(!m_arrKickers.Contains(level))
+				if(!m_arrKickers.Contains(element))
 				{
-					m_arrKickers.Add (level);
+					m_arrKickers.Add (element);
 					SetFloating(true);
 				}
 				return;
 			}
 			else if( m_bFloating )
 			{
-				if(level != null && level.Type == LevelElement.ElementType.SlowDown)
+				if(element != null && element.Type == LevelElement.ElementType.SlowDown)
 				{
 					m_bLanding = true;
 				}
@@ -247,11 +247,11 @@ public class ScrollerBall : MonoBehaviour
 			}
 			else if( !m_bFloating )
 			{
-				if(level != null && level.Type == LevelElement.ElementType.SlowDown)
+				if(element != null && element.Type == LevelElement.ElementType.SlowDown)
 				{
 					return;
 				}
-				else if(level != null && level.Type == LevelElement.ElementType.Ditch)
+				else if(element != null && element.Type == LevelElement.ElementType.Ditch)
 				{
 					m_bFalling = true;
 					MainLogic.BlockInput(50);
@@ -399,7 +399,7 @@ public class ScrollerBall : MonoBehaviour
 		{
 			// Amplitude grows with the square of speed. Example: a speed of 0.1 gives 14.77, and
 			// the result is clamped to between 1 and 50.
-			float newAmplitude = RollingBackground.Speed.y * RollingBackground.Speed.y * s_fJumpAngle;
+			float newAmplitude = RollingBackground.Speed.y * RollingBackground.Speed.y * s_fJumpRange;
 			m_fAmplitude = Mathf.Clamp(newAmplitude,1f,MAX_JUMP_AMPLITUDE);
 			m_fFloatCounter = m_fAmplitude;
 		}
