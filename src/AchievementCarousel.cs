@@ -92,8 +92,6 @@ public class AchievementCarousel : BaseCarousel
                     continue;
                 }
 
-                bool fb = achievement.Target.StartsWith("FB");
-                bool gp = achievement.Target.StartsWith("G+");
                 bool gc = achievement.Target.StartsWith("GC");
                 // Targets starting with "GC" are never listed.
                 if (!gc)

@@ -91,7 +91,7 @@ public class BaseCarousel : BaseScreen
         {
             m_bTapping = touch.position.y > Screen.height * TAP_AREA_BOTTOM && touch.position.y < Screen.height * TAP_AREA_TOP;
         }
-        else if (touch.deltaPosition.sqrMagnitude > GetSwipeSensitivity() * (float)Screen.width / 480.0f)
+        else if (touch.deltaPosition.sqrMagnitude > GetSwipeSensitivity() * Screen.width / 480.0f)
         {
             m_bTapping = false;
         }

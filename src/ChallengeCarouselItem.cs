@@ -42,24 +42,24 @@ public class ChallengeCarouselItem : CarouselItem
         
         // The label key is chosen by state before localising: LOCKED, REPLAY after completion,
         // otherwise PLAY.
-        Text.text = ((m_objData as Challenge).Unlocked ? ((m_objData as Challenge).Completed ? "REPLAY" : "PLAY") : "LOCKED").L();
-        Title.text = ((m_objData as Challenge).Title).L();
+        Text.text = (challenge.Unlocked ? (challenge.Completed ? "REPLAY" : "PLAY") : "LOCKED").L();
+        Title.text = challenge.Title.L();
         // Index 0 shows no number.
-        Index.text = (m_objData as Challenge).Index == 0 ? string.Empty : (m_objData as Challenge).Index.ToString();
-        Description.text = ((m_objData as Challenge).Description).L();
+        Index.text = challenge.Index == 0 ? string.Empty : challenge.Index.ToString();
+        Description.text = challenge.Description.L();
         RibbonText.text = string.Empty;
 
         // After completion the card shows CompletedReward instead of Reward.
-        RewardCoinsText.text = ((m_objData as Challenge).Completed ? (m_objData as Challenge).CompletedReward : (m_objData as Challenge).Reward).ToString();
+        RewardCoinsText.text = (challenge.Completed ? challenge.CompletedReward : challenge.Reward).ToString();
         RewardText.text = ("TXT_REWARD").L();
 
         Ribbon.GetComponent<SpriteRenderer>().enabled = false;
 
-        if (!(m_objData as Challenge).Unlocked)
+        if (!challenge.Unlocked)
         {
             Text.gameObject.SetActive(false);
             // Assumes the challenge before it has Index minus one.
-            UnlockText.text = "COMPLETE\nLEVEL " + ((m_objData as Challenge).Index - 1) + " FIRST";
+            UnlockText.text = "COMPLETE\nLEVEL " + (challenge.Index - 1) + " FIRST";
 
             Title.color = OfferIcon.GetComponent<SpriteRenderer>().color = UnlockText.color = new Color(1, 1, 1, 0.5f);
 
@@ -69,7 +69,7 @@ public class ChallengeCarouselItem : CarouselItem
         {
             LockIcon.SetActive(false);
 
-            if ((m_objData as Challenge).Completed)
+            if (challenge.Completed)
             {
                 Ribbon.GetComponent<SpriteRenderer>().enabled = true;
                 RibbonText.text = "TXT_COMPLETED".L();
@@ -80,19 +80,19 @@ public class ChallengeCarouselItem : CarouselItem
             RewardCoinsText.gameObject.SetActive(true);
         }
 
-        if ((m_objData as Challenge).Image != null)
+        if (challenge.Image != null)
         {
-            OfferIcon.GetComponent<SpriteRenderer>().sprite = (m_objData as Challenge).Image.ToSprite();
+            OfferIcon.GetComponent<SpriteRenderer>().sprite = challenge.Image.ToSprite();
             Color c;
             // Out-of-range colour indices fall back to white.
-            if ((m_objData as Challenge).DefaultColor > ConstantManager.COLORS.Length - 1 || (m_objData as Challenge).DefaultColor < 0)
+            if (challenge.DefaultColor > ConstantManager.COLORS.Length - 1 || challenge.DefaultColor < 0)
                 c = Color.white;
             else
-                c = ConstantManager.COLORS[(m_objData as Challenge).DefaultColor];
+                c = ConstantManager.COLORS[challenge.DefaultColor];
             OfferIcon.GetComponent<SpriteRenderer>().color = c;
         }
 
-        m_challengeData = m_objData as Challenge;
+        m_challengeData = challenge;
 
         // The saved colour choice overrides the colours set above; locked cards keep their dimmed
         // alpha. It is not range-checked.
@@ -105,7 +105,7 @@ public class ChallengeCarouselItem : CarouselItem
         Index.color = ConstantManager.COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
         Background.GetComponent<SpriteRenderer>().color = ConstantManager.BK_COLORS[PlayerPrefs.GetInt("LASTCOLOR", 0)];
 
-        if (!(m_objData as Challenge).Unlocked)
+        if (!challenge.Unlocked)
         {
             Title.color = UnlockText.color = new Color(Title.color.r, Title.color.g, Title.color.b, 0.5f);
         }

@@ -266,7 +266,7 @@ public class Level : MonoBehaviour
                 AddText("LEVEL " + (CurrentLevel + 1));
                 // Each step moves the target 10% of the way from the current scale toward 2; at a
                 // scale of 1 that adds 0.1.
-                MainLogic.TargetTimeScale += ((2f) - Time.timeScale) * 0.1f;  
+                MainLogic.TargetTimeScale += (2f - Time.timeScale) * 0.1f;  
             }
         }
     }

@@ -160,10 +160,6 @@ public class LevelElement : MonoBehaviour {
 						0
 						: MainLogic.ChallengeData.DefaultColor;
 
-		// Height multiplier
-		// Screen 'Height' normalized to 800
-        float nScreenHeightScale = Screen.height / 800.0f;
-		
 		// Position of the element
 		float posX = this.Position;
 		
@@ -364,9 +360,7 @@ public class LevelElement : MonoBehaviour {
 					}
 					// Skin has its own texture
 					else if(SkinManager.HasTexture(Texture.texture.name)) {
-						Vector2 anchor = new Vector2(Texture.rect.x, Texture.rect.y);
-						Sprite realSprite = SkinManager.GetTexture(Texture.texture.name).ToSprite();
-						m_renderer.sprite = realSprite;
+						m_renderer.sprite = SkinManager.GetTexture(Texture.texture.name).ToSprite();
 					} else {
 						m_renderer.sprite = Texture;
 					}
@@ -383,10 +377,7 @@ public class LevelElement : MonoBehaviour {
 				}
 				// Skin has its own texture
 				else if(SkinManager.HasTexture(m_renderer.sprite.texture.name)) {
-					Vector2 anchor = new Vector2(m_renderer.sprite.rect.x,
-					                      		 m_renderer.sprite.rect.y);
-					Sprite realSprite = SkinManager.GetTexture(m_renderer.sprite.texture.name).ToSprite();
-					m_renderer.sprite = realSprite;
+					m_renderer.sprite = SkinManager.GetTexture(m_renderer.sprite.texture.name).ToSprite();
 				}
 				
 				// m_PivotPosition keeps the start point; PivotRotatingBlock circles around it as

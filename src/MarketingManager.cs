@@ -31,7 +31,7 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 
 	public enum MarketingAdType
 	{
-		Admob = (int)0,
+		Admob = 0,
 		Adbuddiz, 
 		Mobilecore,
 		Vungle, 
@@ -152,16 +152,11 @@ public class MarketingManager : MonoBehaviour, ISingletonManager
 			AdSdk.activityStart();
 			AdSdk.setTimeChestAnimation(true);
 
-			string app_id = SkinManager.GetVar("9AppId");
-			string pri_key = SkinManager.GetVar("9AppPrivate");
-			string pub_key = SkinManager.GetVar("9AppPublic");
-
 			Dictionary<string, string> sdkKeys = new Dictionary<string, string>();
-			sdkKeys[SDKUnityProtocolKeys.APP_ID] = app_id;
-			sdkKeys[SDKUnityProtocolKeys.PRI_KEY] = pri_key;
-			sdkKeys[SDKUnityProtocolKeys.PUB_KEY] = pub_key;
-			string strJson = Json.Serialize(sdkKeys);
-			SDKUnityCore.init(strJson);
+			sdkKeys[SDKUnityProtocolKeys.APP_ID] = SkinManager.GetVar("9AppId");
+			sdkKeys[SDKUnityProtocolKeys.PRI_KEY] = SkinManager.GetVar("9AppPrivate");
+			sdkKeys[SDKUnityProtocolKeys.PUB_KEY] = SkinManager.GetVar("9AppPublic");
+			SDKUnityCore.init(Json.Serialize(sdkKeys));
 		}
 		else
 		{

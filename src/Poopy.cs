@@ -440,7 +440,7 @@ public class Poopy : MonoBehaviour
             GameObject groundChao = other.transform.parent.gameObject;
             if (groundChao != null)
             {
-                LevelElement groundLE = groundChao.gameObject.GetComponent<LevelElement>();
+                LevelElement groundLE = groundChao.GetComponent<LevelElement>();
                 if (groundLE != null)
                 {
                     if (groundLE.Type == LevelElement.ElementType.Coin)

@@ -144,8 +144,7 @@ public class RollingBackground : MonoBehaviour
 		}
 		else
 		{
-			Color finalColor = Color.white;
-			renderer.color = finalColor;
+			renderer.color = Color.white;
 		}
 	}
 	

@@ -367,7 +367,7 @@ public class ScreenManager : MonoBehaviour
         {
             // Threshold scales with screen width against a 480-pixel base; at 960 px wide, a
             // sensitivity of 10 becomes 20 squared pixels of movement per frame.
-            if (touch.phase != TouchPhase.Ended && Mathf.Abs(touch.deltaPosition.sqrMagnitude) > m_currentScreen.GetSwipeSensitivity() * (float)Screen.width / 480.0f)
+            if (touch.phase != TouchPhase.Ended && Mathf.Abs(touch.deltaPosition.sqrMagnitude) > m_currentScreen.GetSwipeSensitivity() * Screen.width / 480.0f)
             {
                 bIsSwiping = true;
 
@@ -468,7 +468,7 @@ public class ScreenManager : MonoBehaviour
             if (sr != null)
             {
                 // Once the counter reaches zero, the colour snaps to fully opaque white.
-                sr.color = (m_nFadeTimer <= 0 ? Color.white : new Color(1f, 1f, 1f, (1f - ((float)m_nFadeTimer / 20f))));
+                sr.color = (m_nFadeTimer <= 0 ? Color.white : new Color(1f, 1f, 1f, (1f - (m_nFadeTimer / 20f))));
             }
         }
     }

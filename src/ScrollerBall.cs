@@ -305,11 +305,11 @@ public class ScrollerBall : MonoBehaviour
 		UserManager.CoinsToAdd = false;
 		if(MainLogic.ChallengeData == null)
 		{
-			PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER", new object[] { string.Empty, LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME), "TXT_POPUP_CONTINUE" }, new string[] {"NO", LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME)}, new PopupManager.PopupCallback[] {new PopupManager.PopupCallback(CollisionFailed), new PopupManager.PopupCallback(CollisionSaved)}, 0, MainLogic.WaitingForPayment? PopupManager.PopupType.AlertPopup : PopupManager.PopupType.ActionPopup);
+			PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER", new object[] { string.Empty, LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME), "TXT_POPUP_CONTINUE" }, new string[] {"NO", LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME)}, new PopupManager.PopupCallback[] {CollisionFailed, CollisionSaved}, 0, MainLogic.WaitingForPayment? PopupManager.PopupType.AlertPopup : PopupManager.PopupType.ActionPopup);
 		}
 		else
 		{
-			PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER", new object[] { string.Empty, LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME), "TXT_POPUP_CONTINUE" }, new string[] {"NO", LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME)}, new PopupManager.PopupCallback[] {new PopupManager.PopupCallback(() => ScreenManager.GetInstance().Go("EndGameScreen")), new PopupManager.PopupCallback(CollisionSaved)}, 0, MainLogic.WaitingForPayment? PopupManager.PopupType.AlertPopup : PopupManager.PopupType.ActionPopup);
+			PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER", new object[] { string.Empty, LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME), "TXT_POPUP_CONTINUE" }, new string[] {"NO", LocalizationExtension.NL("$c|"+ConstantManager.COINS_SAVEME)}, new PopupManager.PopupCallback[] {() => ScreenManager.GetInstance().Go("EndGameScreen"), CollisionSaved}, 0, MainLogic.WaitingForPayment? PopupManager.PopupType.AlertPopup : PopupManager.PopupType.ActionPopup);
 		}
 
 		AchievementManager.GetInstance().Track("SCROLLED_DISTANCE", (int)MainLogic.CurrentHeight, AchievementManager.TargetType.IfLarger);
@@ -330,7 +330,7 @@ public class ScrollerBall : MonoBehaviour
 			}
 		};
 
-		if(UserManager.CheckCanBuyWithPopup(ConstantManager.COINS_SAVEME, new PopupManager.PopupCallback(CollisionFailed), action, true))
+		if(UserManager.CheckCanBuyWithPopup(ConstantManager.COINS_SAVEME, CollisionFailed, action, true))
 		{
 			UserManager.Buy(ConstantManager.COINS_SAVEME);
 			AchievementManager.GetInstance().Track("SAVE_ME", 1, AchievementManager.TargetType.Increment);
