@@ -574,10 +574,10 @@ public class LevelElement : MonoBehaviour {
 				transform.position =
 						new Vector3(Position 
 						            + Radius * Mathf.Sin(Speed * m_fTimer
-								+ Period * (float) (Math.PI / 180.0f)),
+								+ Period * Mathf.Deg2Rad),
 				            m_PivotPosition.y
 				            	+ Radius * Mathf.Cos(Speed * m_fTimer
-								+ Period  * (float) (Math.PI / 180.0f)),
+								+ Period  * Mathf.Deg2Rad),
 			            transform.position.z);
 				
 				break;
