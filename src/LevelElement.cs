@@ -201,52 +201,52 @@ public class LevelElement : MonoBehaviour {
 		
 		switch(Type) {
 			case ElementType.Text: {
-				TextMesh tmp = (TextMesh) Instantiate(TextTemplate);
+				TextMesh textMesh = (TextMesh) Instantiate(TextTemplate);
 				
 				// Scale font size without changing scale
-				tmp.text = this.Text;
+				textMesh.text = this.Text;
 				// Text size comes from Scale.x: Scale.x 10 gives font size 24, and localScale is
 				// halved to stay sharp.
-				tmp.fontSize = (int) (Scale[0] * 2.4f);
-				tmp.transform.localScale *= SCALE_MULTIPLIER;
-				tmp.offsetZ = -20.0f;
-				tmp.anchor =
+				textMesh.fontSize = (int) (Scale[0] * 2.4f);
+				textMesh.transform.localScale *= SCALE_MULTIPLIER;
+				textMesh.offsetZ = -20.0f;
+				textMesh.anchor =
 					this.TextAlign.Equals("left") ?
 							TextAnchor.MiddleLeft
 							: (this.TextAlign.Equals("right") ?
 								  TextAnchor.MiddleRight
 								  : TextAnchor.MiddleCenter);
 								  
-				tmp.alignment =
+				textMesh.alignment =
 					this.TextAlign.Equals("left") ?
 							TextAlignment.Left
 							: (this.TextAlign.Equals("right") ?
 								  TextAlignment.Right
 								  : TextAlignment.Center);
 
-				tmp.transform.position =
+				textMesh.transform.position =
 					new Vector3(Position,
 						MainLogic.CurrentHeight - Height - 6.0f, 2.0f);
 				
-				tmp.transform.rotation =
+				textMesh.transform.rotation =
 					Quaternion.Euler(new Vector3(0.0f, 0.0f, -90.0f));
 								
-				tmp.transform.parent = transform;
-				tmp.font = FontTemplate;
+				textMesh.transform.parent = transform;
+				textMesh.font = FontTemplate;
 				
-				tmp.color = m_bWhiteElements ?
+				textMesh.color = m_bWhiteElements ?
 								Color.white
 								: ConstantManager.COLORS[ElementColor];
 
-				Color newColor = tmp.color;
+				Color newColor = textMesh.color;
 				newColor.a = 1.0f;
-				tmp.color = newColor;
+				textMesh.color = newColor;
 				
 				// Look, text on the, Oh i mean at the top sort order
 				// Never activate Movement effects towards texts (for now)
-				tmp.GetComponent<Renderer>().sortingOrder = 319;
+				textMesh.GetComponent<Renderer>().sortingOrder = 319;
 				if(!NoShadow) {
-					CreateTextShadow(tmp);
+					CreateTextShadow(textMesh);
 				}
 				break;
 			}
@@ -400,31 +400,31 @@ public class LevelElement : MonoBehaviour {
 	/// </summary>
 	private void CreateTextShadow(TextMesh original) {
 		
-		TextMesh tmp = (TextMesh) Instantiate(TextTemplate);
+		TextMesh shadow = (TextMesh) Instantiate(TextTemplate);
 				
 		// Scale font size without changing scale
-		tmp.text = this.Text;
+		shadow.text = this.Text;
 		// The cast happens before multiplying, so Scale.x 10.7 gives 30, not 32.
-		tmp.fontSize = ((int) Scale[0]) * 3;
-		tmp.transform.localScale *= SCALE_MULTIPLIER;
-		tmp.offsetZ = -10.0f;
-		tmp.anchor =
+		shadow.fontSize = ((int) Scale[0]) * 3;
+		shadow.transform.localScale *= SCALE_MULTIPLIER;
+		shadow.offsetZ = -10.0f;
+		shadow.anchor =
 			original.anchor;
 								  
-		tmp.alignment =
+		shadow.alignment =
 			original.alignment;
 
-		tmp.transform.position =
+		shadow.transform.position =
 			new Vector3(Position,
 				MainLogic.CurrentHeight - Height - 6.0f, -1.0f)
 				+ SHADOW_OFFSET;
 								
-		tmp.transform.parent = transform;
-		tmp.font = FontTemplate;
+		shadow.transform.parent = transform;
+		shadow.font = FontTemplate;
 
-		tmp.color = ConstantManager.SHADOW_COLOR;
+		shadow.color = ConstantManager.SHADOW_COLOR;
 
-		tmp.GetComponent<Renderer>().sortingOrder = 11;
+		shadow.GetComponent<Renderer>().sortingOrder = 11;
 	}
 
 	/// <summary>

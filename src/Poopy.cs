@@ -589,9 +589,9 @@ public class Poopy : MonoBehaviour
         // Restores normal time in case it was slowed before the popup.
         Time.timeScale = 1f;
         MarketingManager mgr = MarketingManager.GetInstance();
-        List<MarketingManager.MarketingAdType> mLTypes = new List<MarketingManager.MarketingAdType>();
-        mLTypes.Add(MarketingManager.MarketingAdType.Mobilecore);
-        mgr.ShowInterstitial(null, mLTypes);
+        List<MarketingManager.MarketingAdType> adTypes = new List<MarketingManager.MarketingAdType>();
+        adTypes.Add(MarketingManager.MarketingAdType.Mobilecore);
+        mgr.ShowInterstitial(null, adTypes);
         if (MainLogic.ChallengeData == null)
         {
             PopupManager.Show("TXT_TITLE_POPUP_GAME_OVER", new object[]{string.Empty, ("$c|" + ConstantManager.COINS_SAVEME).NL(), "TXT_POPUP_CONTINUE"}, 

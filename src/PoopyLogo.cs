@@ -15,8 +15,8 @@ public class PoopyLogo : MonoBehaviour
     public void Update()
     {
         // Cos and sin make the X and Y scales pulse out of phase between 0.75 and 0.85.
-        float sc = 0.8f + 0.05f * Mathf.Cos(10.0f * Time.time);
-        float sb = 0.8f + 0.05f * Mathf.Sin(10.0f * Time.time);
-        transform.localScale = new Vector3(sc, sb, 1);
+        float scaleX = 0.8f + 0.05f * Mathf.Cos(10.0f * Time.time);
+        float scaleY = 0.8f + 0.05f * Mathf.Sin(10.0f * Time.time);
+        transform.localScale = new Vector3(scaleX, scaleY, 1);
     }
 }
